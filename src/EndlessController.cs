@@ -1,4 +1,3 @@
-using TechMgr.Databases;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using TechMgr.Databases;
 using UnityEngine;
 using UnityEngine.UI;
 

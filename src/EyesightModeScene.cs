@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using GameAnalyticsSDK;
-using Beltelio;
 
 public class EyesightModeScene : BaseScene
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using com.galtavan.unityLib;
 #if UNITY_IOS
 using Unity.Advertisement.IosSupport;
 #endif

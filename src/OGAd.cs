@@ -15,8 +15,31 @@ public partial class OGAd : BasePlugin, IOGAd
         
     }
 
+    /// <summary>
+    /// Builds the banner view and the interstitial, and hooks the shared video ad, so that the Load
+    /// methods have something to load. Calling it again rebuilds the banner and the interstitial
+    /// with the current ids.
+    /// </summary>
     public override void Init()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        BannerInit();
+        InterstitialInit();
+        VideoInit();
+    }
+
+    /// <summary>
+    /// A new request for each load, carrying the content rating when one is set.
+    /// </summary>
+    private AdRequest CreateRequest()
+    {
+        AdRequest.Builder builder = new AdRequest.Builder();
+        if (!string.IsNullOrEmpty(max_ad_content_ratingString))
+            builder.AddExtra("max_ad_content_rating", max_ad_content_ratingString);
+        request = builder.Build();
+        return request;
     }
 
 
@@ -85,10 +108,20 @@ public partial class OGAd : BasePlugin, IOGAd
 
     public void LoadBanner()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        if (bannerView != null)
+            bannerView.LoadAd(CreateRequest());
     }
 
     public void ShowBanner()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        if (bannerView != null)
+            bannerView.Show();
     }
 
 
@@ -138,17 +171,52 @@ public partial class OGAd : BasePlugin, IOGAd
 
 
 
+    /// <summary>
+    /// Destroys the old interstitial before building a new one, as BannerInit does for the banner.
+    /// </summary>
+    private void InterstitialInit()
+    {
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+            interstitial = null;
+        }
+
+        if (string.IsNullOrEmpty(InterstitialAdUnitId))
+            return;
+
+        interstitial = new InterstitialAd(InterstitialAdUnitId);
+        interstitial.OnAdLoaded += _OnAdLoaded;
+        interstitial.OnAdFailedToLoad += _OnAdFailedToLoad;
+        interstitial.OnAdOpening += _OnAdOpening;
+        interstitial.OnAdClosed += _OnAdClosed;
+        interstitial.OnAdLeavingApplication += _OnAdLeavingApplication;
+    }
+
     public void LoadInterstitial()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        if (interstitial != null)
+            interstitial.LoadAd(CreateRequest());
     }
 
     public bool HasInterstitial()
     {
-        return false;
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return false;
+
+        return interstitial != null && interstitial.IsLoaded();
     }
 
     public void ShowInterstitial()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        if (interstitial != null)
+            interstitial.Show();
     }
 
     public OGAdDelegate OnInterstitialLoaded { get; set; }
@@ -178,13 +246,47 @@ public partial class OGAd : BasePlugin, IOGAd
         }
     }
 
+    /// <summary>
+    /// The video ad is one shared object, so its events are hooked only once.
+    /// </summary>
+    private void VideoInit()
+    {
+        if (videoAd != null)
+            return;
+
+        videoAd = RewardBasedVideoAd.Instance;
+        videoAd.OnAdLoaded += _OnAdLoaded;
+        videoAd.OnAdFailedToLoad += _OnAdFailedToLoad;
+        videoAd.OnAdOpening += _OnAdOpening;
+        videoAd.OnAdRewarded += _OnAdRewarded;
+        videoAd.OnAdClosed += _OnAdClosed;
+        videoAd.OnAdLeavingApplication += _OnAdLeavingApplication;
+    }
+
+    public void LoadVideo()
+    {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        if (videoAd != null)
+            videoAd.LoadAd(CreateRequest(), VideoAdUnitId);
+    }
+
     public bool HasVideo()
     {
-        return false;
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return false;
+
+        return videoAd != null && videoAd.IsLoaded();
     }
 
     public void ShowVideo()
     {
+        if (!OGKey.EnableAllTech || !OGKey.EnableOGAd)
+            return;
+
+        if (videoAd != null)
+            videoAd.Show();
     }
 
     public OGAdDelegate OnVideoLoaded { get; set; }

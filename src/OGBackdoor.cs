@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using OT;
 
 public interface IOGBackdoor : IPlugin
 {

@@ -36,8 +36,8 @@ public partial class OGCrossSell : BasePlugin, IOGCrossSell
     // ========================================
     GameObject prefab;
     public OGCrossSellPrefabScript prefabController;
-    string CrossSellConfigKey;
-	string DefaultPriorityKeyword; 
+    string CrossSellConfigKey = "cross_sell";
+	string DefaultPriorityKeyword = "*"; 
 
 	// ========================================
 	// Local File Paths

@@ -76,6 +76,12 @@ public class OGCrossSellPrefabScript : MonoBehaviour
         StartCoroutine(AnimateOpenAdImage());
     }
 
+    // The counts and the earlier click are not shown; the view shows only the ad image.
+    public void DisplayCrossSellAd(Sprite sprite, int clickCount, int impressionCount, int currentRotationLimit, bool isClickedYes){
+        SetAdImageSprite(sprite);
+        ShowAd();
+    }
+
     private const float adImagefinalScale = 0.8f;
     private IEnumerator AnimateOpenAdImage(){
         // Start collapsed so the bounce grows the image from nothing up to 0.8 scale.

@@ -43,7 +43,7 @@ public class OGNativeHelper : BasePlugin, IOGNativeHelper {
 		m_jo_v2 = new AndroidJavaObject("com.rentelor.OGNativeHelper_v2");
 	}
 
-	public void ShowAlert(string title, string message, string positiveButtonTitle, OnAlertDismissedDelegate onAlertDismissedDelegate) {
+	public void ShowAlert(string title, string message, string positiveButtonTitle, OnAlertDismissedDelegate onAlertDismissedDelegate = null) {
 		// An empty negative title is passed for the single-button form.
 		ShowAlert(title, message, string.Empty, positiveButtonTitle, onAlertDismissedDelegate);
 	}

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class OGRateUs : BasePlugin, IOGRateUs {
     const string OGRateUsShowTimingIdentifier = "OGRateUsShowTimingId";

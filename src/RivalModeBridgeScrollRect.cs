@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TechMgr.Datastore;
 
 /// <summary>
 /// Scroll view that hides the content's Image while a drag settles, then hands the end of the drag
@@ -37,6 +36,6 @@ public class RivalModeBridgeScrollRect : ScrollRect
         base.OnBeginDrag(eventData);
         // Only a drag that actually begins sets this flag, so a tap with no drag leaves it
         // unchanged.
-        GameDb.IsBridgeScrolledByUser = true;
+        TechMgr.Datastore.GameDb.IsBridgeScrolledByUser = true;
     }
 }

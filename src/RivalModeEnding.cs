@@ -2,9 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TechMgr;
-using TechMgr.Remote;
-using TechMgr.Datastore;
+using static TechMgr;
 
 /// <summary>
 /// Plays one of two ending screens: the rival ending (crown, "Ping Pong King", dance loop) or the
@@ -152,9 +150,9 @@ public class RivalModeEnding : MonoBehaviour
         yield return new WaitForSeconds(0.65f);
         // The rating prompt is skipped when Config.InReview is set; the counter only counts real
         // prompts.
-        if (!Config.InReview)
+        if (!TechMgr.Remote.Config.InReview)
         {
-            GameDb.NumOfRateUsShow += 1;
+            TechMgr.Datastore.GameDb.NumOfRateUsShow += 1;
             RateUs.ShowRateUs();
         }
     }
@@ -354,11 +352,11 @@ public class RivalModeEnding : MonoBehaviour
         // Any other game mode opens nothing.
         if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode)
         {
-            Application.OpenURL(Config.FBPostLink_RivalModeEnding);
+            Application.OpenURL(TechMgr.Remote.Config.FBPostLink_RivalModeEnding);
         }
         else if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.OGTournamentMode)
         {
-            Application.OpenURL(Config.FBPostLink_TournamentModeEnding);
+            Application.OpenURL(TechMgr.Remote.Config.FBPostLink_TournamentModeEnding);
         }
     }
 
@@ -369,7 +367,7 @@ public class RivalModeEnding : MonoBehaviour
         LeanTween.cancel(endingBGMId);
         endingBGMId = LeanTween.value(Singleton<GameMgr>.Instance.Audios.gameObject, (float obj) => { Singleton<GameMgr>.Instance.Audios.SetBGMVolume(obj); }, 1, 0f, 1).id;
         // The flag is set only for a rival ending reached outside tournament entry.
-        if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode && GameDb.isTournamentModeEnter == false)
+        if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode && TechMgr.Datastore.GameDb.isTournamentModeEnter == false)
         {
             Singleton<GameMgr>.Instance.IsFirstTimeBackHomeFromRivalEnding = true;
         }

@@ -1,7 +1,6 @@
 using System;
 using Firebase.Analytics;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>

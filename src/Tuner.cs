@@ -1,4 +1,3 @@
-using TechMgr.Datamodel;
 using UnityEngine;
 using System.Collections.Generic;
 

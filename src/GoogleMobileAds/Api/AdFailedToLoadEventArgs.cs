@@ -1,4 +1,3 @@
-using GoogleMobileAds.Common;
 using System;
 
 namespace GoogleMobileAds.Api

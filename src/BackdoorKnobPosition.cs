@@ -1,0 +1,9 @@
+public enum BackdoorKnobPosition
+{
+	BottomLeft,
+	BottomMiddle,
+	BottomRight,
+	TopLeft,
+	TopMiddle,
+	TopRight
+}

@@ -1,0 +1,5 @@
+public delegate void OGTunerDelegate();
+
+public interface IOGTuner : IPlugin
+{
+}

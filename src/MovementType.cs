@@ -1,0 +1,6 @@
+public enum MovementType
+{
+	Fast,
+	Slow,
+	Normal
+}

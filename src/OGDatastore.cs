@@ -1,0 +1,5 @@
+public delegate void OGDatastoreDelegate();
+
+public interface IOGDatastore : IPlugin
+{
+}

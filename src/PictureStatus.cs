@@ -1,0 +1,9 @@
+/// <summary>
+/// How far a FacebookUser's picture has come.
+/// </summary>
+public enum PictureStatus
+{
+	None,
+	Downloading,
+	Downloaded
+}

@@ -1,0 +1,7 @@
+public enum SpeedType
+{
+	Nothing,
+	Impulse,
+	ImpulseEaseIn,
+	ImpulseEaseOut
+}
