@@ -56,6 +56,7 @@ public class OGTech : Singleton<OGTech>
 		}
 
 		Singleton<GameMgr>.Instance.Init();
+		Debug.Log("[OGTech] GameMgr.Init done");
 	}
 
 	T AddPlugin<T>() where T : BasePlugin

@@ -152,7 +152,7 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(ft))
 			{
 				if (f.IsDefined(typeof(HideInInspector), false)) return null;		// cannot be assigned in a scene
-				if (typeof(MonoBehaviour).IsAssignableFrom(ft))
+				if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly)
 				{
 					Component present = FindInScene(ft);
 					if (present != null) return present;
