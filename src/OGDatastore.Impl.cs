@@ -155,9 +155,7 @@ public class OGDatastore : BasePlugin, IOGDatastore
 				} catch (System.Exception e) { 
 					Debug.LogErrorFormat ("Failed to deserialize DB. Probably db XML contains type that cannot be cast to type in Model.\n" +
 					"Check if you have changed your data type for your db schema. Error:\n" + e.Message);
-					// Returning from the inner catch still runs the outer finally, which replaces
-					// the null with a new T and raises the callback; the result is not cached.
-					return null;
+					// The outer finally replaces the null with a new T and raises the callback.
 				}
 			} catch (System.Exception e) { 
 				Debug.LogErrorFormat ("Failed to deserialize DB. Cannot decrypt. Error:\n" + e.Message);
