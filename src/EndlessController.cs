@@ -77,10 +77,11 @@ public class EndlessController : MonoBehaviour {
             modeListShow.CloseAndReset();
         }
 
-        // Returns to the scene matching the current game mode. A mode other than these four leaves
+        // Returns to the scene matching the current game mode (RivalMode on Home). Any other mode leaves
         // the scene unchanged, but the list is still hidden.
-        if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.None) {
+        if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.None || Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.RivalMode) {
             Singleton<GameMgr>.Instance.SetCurScene(GameMgr.SceneEnum.HomeScene);
+            Singleton<GameMgr>.Instance.Settings.SettingBtnShow(0.1f);
         }
         else if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.EyesightMode) {
             Singleton<GameMgr>.Instance.SetCurScene(GameMgr.SceneEnum.EyesightModeScene_Retry);
@@ -98,11 +99,7 @@ public class EndlessController : MonoBehaviour {
     /// Handle of OnEndlessListClose button down.
     /// </summary>
     public void OnEndlessModeListCloseBtnDown() {
-        ModeListComponentBase[] listComponent = FindObjectsOfType<ModeListComponentBase>();
-        foreach (ModeListComponentBase modeListShow in listComponent) {
-            modeListShow.CloseAndReset();
-        }
-        Singleton<GameMgr>.Instance.EndlessModeListGroup.SetActive(false);
+        BackBtnDown();
     }
 
     /// <summary>

@@ -515,11 +515,7 @@ public class HomeScene : BaseScene
     }
 
     public void OnEndlessModeListCloseBtnDown() {
-        ModeListComponentBase[] searhcedObj = UnityEngine.Object.FindObjectsOfType<ModeListComponentBase>();
-        foreach (ModeListComponentBase obj in searhcedObj) {
-            obj.CloseAndReset();
-        }
-        GameMgr.Instance.EndlessModeListGroup.SetActive(false);
+        GameMgr.Instance.EndlessModeListGroup.GetComponent<EndlessController>().BackBtnDown();
     }
 
     public void OnEyesightModeBtnDown() {

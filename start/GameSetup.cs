@@ -67,10 +67,19 @@ namespace GameStart
 
 			EngineHost.RegisterPrefab("HomeScene.TournamentInfoPrefab", new[] { typeof(TournamentInfo) });
 			EngineHost.RegisterPrefab("RivalModeScene.EndingPrefab", new[] { typeof(RivalModeEnding) });
+			// The ending's dance (RivalModeEnding.ManDancingAnim loops over these without another yield): one blank frame each.
+			RivalModeEnding ending = Asset("RivalModeScene.EndingPrefab").GetComponent<RivalModeEnding>();
+			ending.Dance1Sequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+			ending.Dance2Sequence = ending.Dance3Sequence = ending.Dance1Sequence;
 			EngineHost.RegisterPrefab("RivalModeScene.ToturialPrefab", new[] { typeof(RivalModeTutorial) });
 			EngineHost.RegisterPrefab("RivalModeScene.RuleGroup", new[] { typeof(RivalModeRule) }, "Alert Group");
+			EngineHost.RegisterPrefab("HowToPlayPanel", new[] { typeof(HowToPlayInstruction) });
 			foreach (string gif in new[] { "GIFPrefab001_BoxStep", "GIFPrefab002_TwistingBum", "GIFPrefab003_HandUpDown", "GIFPrefab004_A3Cut" })
+			{
 				EngineHost.RegisterPrefab("ShareGIF." + gif, new[] { typeof(GIFComponent) });
+				// Its animation (GIFComponent.cs:18 shows frame 0, and its loop yields once per frame): one blank frame.
+				Asset("ShareGIF." + gif).GetComponent<GIFComponent>().GIFSpriteSequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+			}
 
 			// Components that src asks for on a prefab's children (the children the loader made for GameObject and
 			// Canvas fields, or the named ones above).
@@ -103,6 +112,51 @@ namespace GameStart
 					GameObject canvas = root.GetComponent<BaseScene>().m_canvas;
 					canvas.AddComponent<Canvas>();
 					canvas.SetActive(false);
+					// The players' swing art, which the scenes show by its first frame (e.g. EyesightModeScene.cs:525):
+					// blank one-frame sequences. The ball trails stay absent (Core.cs:383 finds them by child name).
+					foreach (Core core in root.GetComponentsInChildren<Core>())
+					{
+						core.NormalSwingSequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+						core.BlackSwingSequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+					}
+					// The ladder's art: a blank portrait for each of the 25 rivals' SpriteIndex (RivalModeModel.cs:188-246,
+					// read e.g. at RivalModeScene.cs:2955) and the bridge's ten rival and "defeated" images
+					// (RivalModeBridge.cs:79-86).
+					RivalModeBridge bridge = root.GetComponent<RivalModeScene>()?.Bridge;
+					if (bridge != null)
+					{
+						bridge.BridgeEnemySprites = bridge.BridgeEnemyUnknowSprites = Array.ConvertAll(new int[25], i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+						bridge.RivalBridgeImages = Array.ConvertAll(new int[10], i => new GameObject("RivalBridgeImage").AddComponent<Image>());
+						bridge.DefeatedImages = Array.ConvertAll(new int[10], i => new GameObject("DefeatedImage").AddComponent<Image>());
+						foreach (Image image in bridge.RivalBridgeImages)
+							image.transform.SetParent(bridge.RivalBridgeScrollContent, false);
+						foreach (Image image in bridge.DefeatedImages)
+							image.transform.SetParent(bridge.RivalBridgeScrollContent, false);
+					}
+					// The crowd's loops (RivalModeAudiance.cs:218-280) yield only inside their frames: one blank frame each.
+					RivalModeAudiance crowd = root.GetComponent<RivalModeScene>()?.Audiance;
+					if (crowd != null)
+						crowd.AudianceASeq = crowd.AudianceBSeq = crowd.AudianceCSeq = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+					// An endless result page fades its own background image in (ResultPageBase.cs:144).
+					foreach (ResultPageBase page in root.GetComponentsInChildren<ResultPageBase>())
+						page.gameObject.AddComponent<Image>();
+					// Invert's ones, tens and hundreds pads are three pads (InvertModeScene.cs:398-412); the loader's one
+					// object per script type gave all three fields the same one.
+					InvertModeScene invert = root.GetComponent<InvertModeScene>();
+					if (invert != null)
+					{
+						invert.ScorePad_ten = UnityEngine.Object.Instantiate(invert.ScorePad_one, invert.ScorePad_one.transform.parent);
+						invert.ScorePad_hundred = UnityEngine.Object.Instantiate(invert.ScorePad_one, invert.ScorePad_one.transform.parent);
+					}
+				}
+				else if (root.name == "GameMgr")
+				{
+					// The settings menu's panels: the how-to-play demo (Settings.cs:440) and the credits' scroll view (Settings.cs:392).
+					Settings settings = root.GetComponent<GameMgr>().Settings;
+					UnityEngine.Object.Destroy(settings.HowToPlayPanel);
+					settings.HowToPlayPanel = (GameObject)UnityEngine.Object.Instantiate(Asset("HowToPlayPanel"), settings.transform, false);
+					settings.HowToPlayPanel.SetActive(false);
+					settings.CreditPanel.AddComponent<ScrollRect>();
 				}
 				else if (root.name == "EndlessModeListGroup")
 				{
