@@ -409,13 +409,13 @@ public class GameMgr : Singleton<GameMgr> {
 
 	public void LoadAndRefreshVideo()
 	{
-		// The day number is an approximation (year×365 + month×30 + day) that always grows as the
-		// date moves forward, for example 2024×365+3×30+5. It is used only to spot a new day and
-		// reset the quota.
-		if (TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate < DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day)
+		// The day number (year×372 + month×31 + day) grows with every new day, for example
+		// 2024×372+3×31+5. It is used only to spot a new day and reset the quota.
+		if (TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate < DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day)
 		{
 			TechMgr.Datastore.GameDb.RunOutOfVideoQuota = false;
 			TechMgr.Datastore.GameDb.NumOfTodayVideoWatch = 0;
+			TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day;
 		}
 		
 		if (TechMgr.Datastore.GameDb.RunOutOfVideoQuota)
@@ -428,7 +428,7 @@ public class GameMgr : Singleton<GameMgr> {
 		if (TechMgr.Remote.Config.AdVideoWatchLimitPerDay == TechMgr.Datastore.GameDb.NumOfTodayVideoWatch)
 		{
 			TechMgr.Datastore.GameDb.RunOutOfVideoQuota = true;
-			TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 365 + DateTime.UtcNow.Month * 30 + DateTime.UtcNow.Day;
+			TechMgr.Datastore.GameDb.RunOutOfVideoQuotaDate = DateTime.UtcNow.Year * 372 + DateTime.UtcNow.Month * 31 + DateTime.UtcNow.Day;
 			return;
 		}
 	}

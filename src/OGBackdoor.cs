@@ -181,7 +181,7 @@ public class OGBackdoor : BasePlugin, IOGBackdoor
 							{
 								pos[1] = touch.position;
 							}
-							StartCoroutine("KnobTimer");
+							StopCoroutine("KnobTimer"); StartCoroutine("KnobTimer");
 						}
 					}
 				}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Firebase;
 using Firebase.Analytics;
+using Firebase.Extensions;
 
 /// <summary>
 /// Wraps Firebase Analytics; every public call is dropped until Init has confirmed Firebase
@@ -18,9 +19,8 @@ public class OGGoogleAnalytics : BasePlugin, IOGGoogleAnalytics {
 			return;
 
 		Debug.Log("Kim FirebaseApp Init");
-		// Continuation may run off the main thread; dependencyStatus is written there and read by
-		// the guard methods.
-		FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
+		// The continuation runs on the main thread, since it starts a coroutine (DetectCountry).
+		FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(task => {
 			dependencyStatus = task.Result;
 			if (dependencyStatus == DependencyStatus.Available) {
 				if (LogEnabled)

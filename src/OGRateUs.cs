@@ -211,9 +211,8 @@ public class OGRateUs : BasePlugin, IOGRateUs {
         else if (mode == "NonIncent")
         {
             ShowRateUsByCondition(false, TechMgr.Remote.Config.InReview);
-            // The NonIncent and Non5Star branches add a second analytics entry after
-            // ShowRateUsByCondition has already added one, so a later edit of the last entry from
-            // a button press lands on this entry.
+            // Only the in-review path has not added an analytics entry for this prompt yet.
+            if (TechMgr.Remote.Config.InReview)
             TechMgr.Analytics.m_autoDb.RateUsDataList.Add(new AnalyticsAutoDB.RateUsData()
             {
                 RateUsMode = "NonIncent"

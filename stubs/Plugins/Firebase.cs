@@ -1,5 +1,7 @@
 // Stand-in for the Firebase Unity SDK (Firebase, Firebase.Analytics): the dependency check succeeds at once
-// (a completed task), analytics calls only print what they are given ("[Firebase stand-in]").
+// (a completed task), analytics calls only print what they are given ("[Firebase stand-in]"); ContinueWithOnMainThread
+// (Firebase.Extensions) runs its continuation on a later engine frame.
+using System;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -31,5 +33,24 @@ namespace Firebase.Analytics
 		public static void LogEvent(string name, string parameterName, string parameterValue) => Log("LogEvent " + name + " " + parameterName + "=" + parameterValue);
 		public static void LogEvent(string name, string parameterName, int parameterValue) => Log("LogEvent " + name + " " + parameterName + "=" + parameterValue);
 		public static void LogEvent(string name, string parameterName, double parameterValue) => Log("LogEvent " + name + " " + parameterName + "=" + parameterValue);
+	}
+}
+
+namespace Firebase.Extensions
+{
+	public static class TaskExtensions
+	{
+		public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
+		{
+			var done = new TaskCompletionSource<bool>();
+			void Continue()
+			{
+				if (!task.IsCompleted) { StandInFrames.Later(Continue); return; }
+				continuation(task);
+				done.SetResult(true);
+			}
+			StandInFrames.Later(Continue);
+			return done.Task;
+		}
 	}
 }
