@@ -61,12 +61,11 @@ public class ShareGIF : MonoBehaviour
 	public void ShowShareScene()
 	{
 		TechMgr.Datastore.GameDb.NumOfShareShow++;
-		// Plays the prefab animation only after the slide-in ends. Index 4 uses ShareImage and has
-		// no prefab.
+		// Plays the prefab animation only after the slide-in ends. Indexes 4 to 7 have no prefab.
 		LeanTween.moveLocalX(this.gameObject, 0f, 0.35f).setEase(LeanTweenType.easeOutQuint)
 			.setOnComplete(() =>
 			{
-				if (GIFIndex != 4)
+				if (GIFPrefabTmp != null)
 				{
 					GIFPrefabTmp.GetComponent<GIFComponent>().PlayGIF();
 				}
