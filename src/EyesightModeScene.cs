@@ -599,9 +599,10 @@ public class EyesightModeScene : BaseScene
 
         isLose = true;
 
-        // Index is stage order times 5 plus score, so stage 2 with score 3 hits slot 13. A high
-        // score or stage can run past the array length and throw before the result page is shown.
-        TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore]++;
+        // Index is stage order times 5 plus score, so stage 2 with score 3 hits slot 13. A slot past
+        // the array's end is not counted.
+        if (TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore < TechMgr.Datastore.GameDb.StageRetryCount.Length)
+            TechMgr.Datastore.GameDb.StageRetryCount[TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore]++;
 
         yield return new WaitForSeconds(0.5f);
 

@@ -692,10 +692,11 @@ public class InvertModeScene : BaseScene
         isLose = true;
 
         // The retry counter is indexed by stage * 5 + score. For example, stage 2 with score 3
-        // uses slot 13. A high score can reach a slot belonging to a later stage, and past the end
-        // of the array if the array is not long enough.
-        TechMgr.Datastore.GameDb.StageRetryCount[
-            TechMgr.Datastore.GameDb.OutterStageOrder * 5 + (int) PlayerScore]++;
+        // uses slot 13. A high score can reach a slot belonging to a later stage; a slot past the end
+        // of the array is not counted.
+        if (TechMgr.Datastore.GameDb.OutterStageOrder * 5 + PlayerScore < TechMgr.Datastore.GameDb.StageRetryCount.Length)
+            TechMgr.Datastore.GameDb.StageRetryCount[
+                TechMgr.Datastore.GameDb.OutterStageOrder * 5 + (int) PlayerScore]++;
 
         Singleton<GameMgr>.Instance.Settings.SettingBtnHide(0.2f);
 
