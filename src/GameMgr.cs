@@ -165,11 +165,13 @@ public class GameMgr : Singleton<GameMgr> {
 		// full-screen ad. For example, 3,60,1,180 means more than 3 attempts after 60 seconds, or
 		// more than 1 attempt after 180 seconds. A trailing unpaired number is ignored, and a
 		// repeated attempt count makes Dictionary.Add throw.
+		interstitialLogicDic.Clear();
 		interstitialLogicArray = OGTechUtil.ConvertStringtoIntArray (TechMgr.Remote.Config.AdInterstitialShowLogic);
 		for (int i = 0; i < interstitialLogicArray.Length/2; ++i)
 		{
 			interstitialLogicDic.Add(interstitialLogicArray[2*i], interstitialLogicArray[2*i + 1]);		
 		}
+		interstitialLogicDic_Endless.Clear();
 		interstitialLogicArray = OGTechUtil.ConvertStringtoIntArray (TechMgr.Remote.Config.AdInterstitialShowLogic_EndlessMode);
 		for (int i = 0; i < interstitialLogicArray.Length/2; ++i)
 		{

@@ -90,6 +90,12 @@ public class TechJobsTests : GameTest
 			.Single(b => b != null && b.transform.Find("Text").GetComponent<Text>().text == "Enable Game Hack");
 		hack.onClick.Invoke();
 		Assert.True(GameMgr.Instance.isEnableGameHack);
+		Db.OutterStageOrder = 4;
+		Button reset = panel.contentPanel.Cast<Transform>().Select(t => t.GetComponent<Button>())
+			.Single(b => b != null && b.transform.Find("Text").GetComponent<Text>().text == "Reset all Data & Reload");
+		reset.onClick.Invoke();
+		Assert.Equal("[OGDatastore] All data reset. Init GameMgr.", panel.statusText.text);
+		Assert.Equal(0, Db.OutterStageOrder);
 	}
 
 	[Fact]
