@@ -19,13 +19,13 @@ namespace OGServer
 {
 	public sealed class StandInServer
 	{
-		public record Feedback(string Sku, string Comment);
-		public record AnalyticsPost(string ContentType, string Body, IReadOnlyDictionary<string, string> Form);
-		public record RequestRecord(string Method, string Path, IReadOnlyDictionary<string, string> Form, int Status);
+		public record Feedback(string Comment);
+		public record AnalyticsPost(IReadOnlyDictionary<string, string> Form);
+		public record RequestRecord(string Path, IReadOnlyDictionary<string, string> Form);
 
 		// Settings: OG_SERVER_PORT (the game's OGKey reads the same one) and OG_GEOIP_COUNTRY.
-		public static int PortSetting => int.TryParse(Environment.GetEnvironmentVariable("OG_SERVER_PORT"), out int p) ? p : 18080;
-		public static string CountrySetting => Environment.GetEnvironmentVariable("OG_GEOIP_COUNTRY") is { Length: > 0 } c ? c.ToUpperInvariant() : "US";
+		static int PortSetting => int.TryParse(Environment.GetEnvironmentVariable("OG_SERVER_PORT"), out int p) ? p : 18080;
+		static string CountrySetting => Environment.GetEnvironmentVariable("OG_GEOIP_COUNTRY") is { Length: > 0 } c ? c.ToUpperInvariant() : "US";
 
 		readonly object m_lock = new object();
 		readonly List<Feedback> m_feedback = new List<Feedback>();
@@ -33,12 +33,10 @@ namespace OGServer
 		readonly Dictionary<string, string> m_store = new Dictionary<string, string>();
 		readonly List<RequestRecord> m_requests = new List<RequestRecord>();
 		HttpListener m_listener;
+		string m_root;
 
-		public string DataDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "OGServerData");
-		public string Country { get; set; } = CountrySetting;
-		public bool LogRequests { get; set; } = true;
-		public int Port { get; private set; }
-		public string Root => "http://127.0.0.1:" + Port;
+		static readonly string DataDirectory = Path.Combine(AppContext.BaseDirectory, "OGServerData");
+		public string Country { get; } = CountrySetting;
 		public bool IsRunning => m_listener != null && m_listener.IsListening;
 
 		public IReadOnlyList<Feedback> FeedbackReceived { get { lock (m_lock) return m_feedback.ToList(); } }
@@ -46,18 +44,15 @@ namespace OGServer
 		public IReadOnlyDictionary<string, string> CloudStore { get { lock (m_lock) return new Dictionary<string, string>(m_store); } }
 		public IReadOnlyList<RequestRecord> Requests { get { lock (m_lock) return m_requests.ToList(); } }
 
-		public void Start() => Start(PortSetting);
-
-		public void Start(int port)
+		public void Start()
 		{
-			if (IsRunning) throw new InvalidOperationException("OGServer stand-in already running on port " + Port);
-			Port = port;
+			m_root = "http://127.0.0.1:" + PortSetting;
 			m_listener = new HttpListener();
-			m_listener.Prefixes.Add(Root + "/");
+			m_listener.Prefixes.Add(m_root + "/");
 			m_listener.Start();
 			HttpListener listener = m_listener;
 			Task.Run(() => Serve(listener));
-			Console.WriteLine("[OGServer stand-in] listening on " + Root);
+			Console.WriteLine("[OGServer stand-in] listening on " + m_root);
 		}
 
 		public void Stop()
@@ -92,16 +87,15 @@ namespace OGServer
 			string contentType = req.ContentType ?? "";
 			Dictionary<string, string> form = ParseForm(contentType, body);
 
-			(int status, string type, byte[] bytes) = Route(req.HttpMethod, path, contentType, body, form);
-			lock (m_lock) m_requests.Add(new RequestRecord(req.HttpMethod, path, form, status));
-			if (LogRequests)
-				Console.WriteLine("[OGServer stand-in] " + req.HttpMethod + " " + path
-					+ (form.Count > 0 ? " {" + string.Join(", ", form.Select(kv => kv.Key + "=" + Shorten(kv.Value))) + "}" : "")
-					+ " -> " + status + " (" + bytes.Length + " bytes)");
+			(int status, string type, byte[] bytes) = Route(req.HttpMethod, path, form);
+			lock (m_lock) m_requests.Add(new RequestRecord(path, form));
+			Console.WriteLine("[OGServer stand-in] " + req.HttpMethod + " " + path
+				+ (form.Count > 0 ? " {" + string.Join(", ", form.Select(kv => kv.Key + "=" + Shorten(kv.Value))) + "}" : "")
+				+ " -> " + status + " (" + bytes.Length + " bytes)");
 			Reply(ctx, status, type, bytes);
 		}
 
-		(int, string, byte[]) Route(string method, string path, string contentType, byte[] body, Dictionary<string, string> form)
+		(int, string, byte[]) Route(string method, string path, Dictionary<string, string> form)
 		{
 			if (path == "/geoip") return Json(200, Geoip());
 			if (path.StartsWith("/images/") && method == "GET") return (200, "image/png", BlankPng(Path.GetFileName(path)));
@@ -116,10 +110,10 @@ namespace OGServer
 				case "/api/promotion/redeem":
 					return Json(200, "{\"isSuceess\":false,\"isDifferentSku\":false,\"isDisableCode\":false,\"isExceed\":false,\"isExpired\":false}");
 				case "/api/rate-us/feedback":
-					lock (m_lock) m_feedback.Add(new Feedback(Get(form, "sku"), Uri.UnescapeDataString(Get(form, "comment") ?? "")));
+					lock (m_lock) m_feedback.Add(new Feedback(Uri.UnescapeDataString(Get(form, "comment") ?? "")));
 					return Text(200, "success");
 				case "/api/analytics":
-					lock (m_lock) m_analytics.Add(new AnalyticsPost(contentType, Encoding.UTF8.GetString(body), form));
+					lock (m_lock) m_analytics.Add(new AnalyticsPost(form));
 					return Text(200, "success");
 				case "/api/clound-data/put-user-data":
 					lock (m_lock) m_store[Get(form, "key") ?? ""] = Get(form, "value") ?? "";
@@ -154,12 +148,10 @@ namespace OGServer
 		// Config files: Data/config/<key>.<environment>.xml; "{SERVER}" in them becomes this server's root URL.
 		(int, string, byte[]) Config(string key, string environment)
 		{
-			if (string.IsNullOrEmpty(key) || key.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || key.Contains(".."))
-				return Text(200, "Error: missing or bad key [" + key + "]");
 			string file = Path.Combine(DataDirectory, "config", key + "." + (environment ?? "live") + ".xml");
 			if (!File.Exists(file))
 				return Text(200, "Error: config [" + key + "] for environment [" + environment + "] not found");
-			return (200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("{SERVER}", Root)));
+			return (200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("{SERVER}", m_root)));
 		}
 
 		// Country names and ids come from Data/geoip-countries.json; an unlisted code is answered with its code only.
@@ -183,19 +175,6 @@ namespace OGServer
 			{
 				NameValueCollection nv = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
 				foreach (string k in nv.AllKeys) if (k != null) form[k] = nv[k];
-			}
-			else if (contentType.StartsWith("multipart/form-data"))
-			{
-				string boundary = "--" + contentType.Split("boundary=")[1].Trim('"');
-				foreach (string part in Encoding.UTF8.GetString(body).Split(boundary))
-				{
-					int split = part.IndexOf("\r\n\r\n");
-					int nameAt = part.IndexOf("name=\"");
-					if (split < 0 || nameAt < 0 || nameAt > split) continue;
-					string name = part.Substring(nameAt + 6, part.IndexOf('"', nameAt + 6) - nameAt - 6);
-					string value = part.Substring(split + 4);
-					form[name] = value.EndsWith("\r\n") ? value[..^2] : value;
-				}
 			}
 			return form;
 		}

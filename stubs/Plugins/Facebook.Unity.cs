@@ -9,9 +9,8 @@ namespace Facebook.Unity
 
 	public sealed class FB
 	{
-		public static void Init(string appId, string clientToken = null, bool cookie = true, bool logging = true, bool status = true,
-			bool xfbml = false, bool frictionlessRequests = true, string authResponse = null, string javascriptSDKLocale = "en_US",
-			HideUnityDelegate onHideUnity = null, InitDelegate onInitComplete = null)
+		public static void Init(string appId, string clientToken, bool cookie, bool logging, bool status, bool xfbml, bool frictionlessRequests,
+			string authResponse, string javascriptSDKLocale, HideUnityDelegate onHideUnity, InitDelegate onInitComplete)
 		{
 			Debug.Log("[Facebook stand-in] FB.Init(appId " + appId + ", logging " + logging + ", locale " + javascriptSDKLocale + ")");
 			if (onInitComplete != null)

@@ -27,7 +27,6 @@ public class LTDescr
 	internal readonly float time;
 	internal readonly Func<Action<float>> begin;
 	internal Action<float> apply;
-	internal float delay;
 	internal float elapsed;
 	internal bool started;
 	internal bool finished;
@@ -65,24 +64,16 @@ public class LTDescr
 		return this;
 	}
 
-	public LTDescr setDelay(float delay)
-	{
-		this.delay = delay;
-		return this;
-	}
-
 	// Advances by dt; returns true when the tween has ended.
 	internal bool Step(float dt)
 	{
 		elapsed += dt;
-		if (elapsed < delay)
-			return false;
 		if (!started)
 		{
 			started = true;
 			apply = begin?.Invoke();
 		}
-		float t = elapsed - delay;
+		float t = elapsed;
 		if (time <= 0f)
 		{
 			apply?.Invoke(LeanTween.Ease(ease, pingPong ? 0f : 1f));
@@ -266,25 +257,17 @@ public static class LeanTween
 		});
 	}
 
-	// The alpha of the object's own Graphic (Image, Text, ...), or of its CanvasGroup when it has no Graphic.
+	// The alpha of the object's own Graphic (Image, Text, ...).
 	public static LTDescr alpha(RectTransform rectTrans, float to, float time)
 	{
 		GameObject go = rectTrans.gameObject;
 		return Add(go, time, () =>
 		{
 			Graphic g = go.GetComponent<Graphic>();
-			if (g != null)
-			{
-				float from = g.color.a;
-				return r => { Color c = g.color; c.a = Lerp(from, to, r); g.color = c; };
-			}
-			CanvasGroup cg = go.GetComponent<CanvasGroup>();
-			if (cg != null)
-			{
-				float from = cg.alpha;
-				return r => cg.alpha = Lerp(from, to, r);
-			}
-			return null;
+			if (g == null)
+				return null;
+			float from = g.color.a;
+			return r => { Color c = g.color; c.a = Lerp(from, to, r); g.color = c; };
 		});
 	}
 

@@ -15,9 +15,9 @@ namespace SimpleJSON
 
 	public abstract class JSONNode
 	{
-		public virtual JSONNode this[string aKey] { get => JSONNull.Missing; set { } }
-		public virtual JSONNode this[int aIndex] { get => JSONNull.Missing; set { } }
-		public virtual string Value { get => ""; set { } }
+		public virtual JSONNode this[string aKey] => JSONNull.Missing;
+		public virtual JSONNode this[int aIndex] => JSONNull.Missing;
+		public virtual string Value => "";
 		public virtual int Count => 0;
 
 		public virtual void Add(string aKey, JSONNode aItem) { }
@@ -151,7 +151,7 @@ namespace SimpleJSON
 					if (pos >= s.Length || s[pos] != ':')
 						throw Error("':' is expected");
 					pos++;
-					obj[key] = ReadValue();
+					obj.Add(key, ReadValue());
 					SkipBlank();
 					if (pos < s.Length && s[pos] == ',')
 					{
@@ -253,13 +253,13 @@ namespace SimpleJSON
 	// A string, or (from parsing) a number or true/false kept as its JSON text.
 	public class JSONData : JSONNode
 	{
-		string m_data;
+		readonly string m_data;
 		readonly bool m_raw;
 
 		public JSONData(string aData) { m_data = aData ?? ""; }
 		internal JSONData(string text, bool raw) { m_data = text; m_raw = raw; }
 
-		public override string Value { get => m_data; set => m_data = value ?? ""; }
+		public override string Value => m_data;
 
 		internal override void Write(StringBuilder sb)
 		{
@@ -274,17 +274,7 @@ namespace SimpleJSON
 	{
 		readonly List<JSONNode> m_list = new List<JSONNode>();
 
-		public override JSONNode this[int aIndex]
-		{
-			get => aIndex >= 0 && aIndex < m_list.Count ? m_list[aIndex] : JSONNull.Missing;
-			set
-			{
-				if (aIndex >= 0 && aIndex < m_list.Count)
-					m_list[aIndex] = value ?? JSONNull.Literal;
-				else
-					m_list.Add(value ?? JSONNull.Literal);
-			}
-		}
+		public override JSONNode this[int aIndex] => aIndex >= 0 && aIndex < m_list.Count ? m_list[aIndex] : JSONNull.Missing;
 
 		public override int Count => m_list.Count;
 
@@ -307,26 +297,9 @@ namespace SimpleJSON
 	{
 		readonly OrderedDictionary<string, JSONNode> m_dict = new OrderedDictionary<string, JSONNode>();
 
-		public override JSONNode this[string aKey]
-		{
-			get => aKey != null && m_dict.TryGetValue(aKey, out JSONNode node) ? node : JSONNull.Missing;
-			set => m_dict[aKey] = value ?? JSONNull.Literal;
-		}
+		public override JSONNode this[string aKey] => aKey != null && m_dict.TryGetValue(aKey, out JSONNode node) ? node : JSONNull.Missing;
 
-		public override JSONNode this[int aIndex]
-		{
-			get => aIndex >= 0 && aIndex < m_dict.Count ? m_dict.GetAt(aIndex).Value : JSONNull.Missing;
-			set
-			{
-				if (aIndex >= 0 && aIndex < m_dict.Count)
-					m_dict.SetAt(aIndex, value ?? JSONNull.Literal);
-			}
-		}
-
-		public override int Count => m_dict.Count;
-
-		// A null key (Add without a key) gets a fresh unique key.
-		public override void Add(string aKey, JSONNode aItem) => m_dict[aKey ?? Guid.NewGuid().ToString("N")] = aItem ?? JSONNull.Literal;
+		public override void Add(string aKey, JSONNode aItem) => m_dict[aKey] = aItem ?? JSONNull.Literal;
 
 		internal override void Write(StringBuilder sb)
 		{

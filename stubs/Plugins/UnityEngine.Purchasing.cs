@@ -7,10 +7,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum ProductType { Consumable, NonConsumable }
+	public enum InitializationFailureReason { NoProductsAvailable }
+	public enum PurchaseFailureReason { UserCancelled, DuplicateTransaction }
+	public enum PurchaseProcessingResult { Complete }
 
 	// For tests only: nothing in the game, the start, a setting, an environment variable or the date calls this.
 	public static class StoreStandIn
@@ -60,7 +60,7 @@ namespace UnityEngine.Purchasing
 
 		ConfigurationBuilder() { }
 
-		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+		public static ConfigurationBuilder Instance(IPurchasingModule first) => new ConfigurationBuilder();
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (no rendering/sound/physics): asset objects Sprite, Texture, Texture2D, AudioClip, Font, TextAsset.
+// Stand-in for the Unity engine (no rendering/sound/physics): asset objects Sprite, Texture2D, AudioClip, Font, TextAsset.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -13,16 +13,11 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
-
 	// LoadImage lives in the services part of this partial class.
-	public sealed partial class Texture2D : Texture
+	public sealed partial class Texture2D : Object
 	{
-		Texture2D() { }
+		public int width { get; private set; }
+		public int height { get; private set; }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 
@@ -82,10 +77,7 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] m_bytes;
-		TextAsset() : this(new byte[0]) { }
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
-		public byte[] bytes => m_bytes;
-		public string text => Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF');
-		public override string ToString() => text;
+		public override string ToString() => Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF');
 	}
 }

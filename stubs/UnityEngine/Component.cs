@@ -10,7 +10,7 @@ namespace UnityEngine
 		internal GameObject m_gameObject;
 		public GameObject gameObject => m_gameObject;
 		public Transform transform => m_gameObject.m_transform;
-		public string tag { get => m_gameObject.tag; set => m_gameObject.tag = value; }
+		public string tag => m_gameObject.tag;
 		internal override string GetName() => m_gameObject.name;
 		internal override void SetName(string value) { m_gameObject.name = value; }
 
@@ -53,8 +53,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) => Runtime.StopCoroutines(c => ReferenceEquals(c.m_owner, this) && c.m_method == methodName);
-		public void StopCoroutine(IEnumerator routine) => Runtime.StopCoroutines(c => ReferenceEquals(c.m_owner, this) && c.m_routine == routine);
-		public void StopCoroutine(Coroutine routine) => Runtime.StopCoroutines(c => c == routine);
 		public void StopAllCoroutines() => Runtime.StopCoroutines(c => ReferenceEquals(c.m_owner, this));
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Runtime.AddInvoke(this, methodName, time, repeatRate);

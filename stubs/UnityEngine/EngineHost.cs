@@ -13,10 +13,7 @@ namespace UnityEngine
 		// in scene order; Start on the first Frame. The previous scene's objects are destroyed unless DontDestroyOnLoad.
 		public static GameObject[] LoadScene(params (string name, Type[] scripts)[] roots) => Runtime.LoadScene(roots);
 
-		// What SceneManager.LoadSceneAsync(buildIndex) loads.
-		public static void RegisterScene(int buildIndex, params (string name, Type[] scripts)[] roots) => Runtime.s_scenes[buildIndex] = roots;
-
-		// Resources.Load(key) gives a prefab named key carrying the scripts and named blank children ("A/B" nests);
+		// Resources.Load(key) gives a prefab named key carrying the scripts and named blank children;
 		// a key "Script.Field" is the prefab the placeholder loader puts into that GameObject field.
 		public static void RegisterPrefab(string key, Type[] scripts, params string[] children) => Resources.Register(key, scripts, children);
 
@@ -26,7 +23,7 @@ namespace UnityEngine
 		// Set by Application.Quit(); the start's loop ends when it is true.
 		public static bool QuitRequested { get; set; }
 
-		// Destroys every object and clears scenes, prefab table, coroutines and Time (between test runs).
+		// Destroys every object and clears pending scene loads, prefab table, coroutines and Time (between test runs).
 		public static void Reset()
 		{
 			Runtime.Reset();

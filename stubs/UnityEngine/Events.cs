@@ -11,16 +11,13 @@ namespace UnityEngine.Events
 	{
 		protected readonly List<Delegate> m_Calls = new List<Delegate>();
 
-		public void RemoveAllListeners() => m_Calls.Clear();
 		protected void Add(Delegate call) { if (call != null) m_Calls.Add(call); }
-		protected void Remove(Delegate call) => m_Calls.Remove(call);
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => Add(call);
-		public void RemoveListener(UnityAction call) => Remove(call);
 		public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
 	}
 
@@ -28,8 +25,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => Add(call);
-		public void RemoveListener(UnityAction<T0> call) => Remove(call);
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
 	}
 }
 
@@ -37,13 +32,7 @@ namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour { }
 
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current => FindObjectOfType<EventSystem>();
-	}
+	public class EventSystem : UIBehaviour { }
 
-	public class PointerEventData
-	{
-		public PointerEventData(EventSystem eventSystem) { }
-	}
+	public class PointerEventData { }
 }

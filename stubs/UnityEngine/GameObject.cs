@@ -79,20 +79,11 @@ namespace UnityEngine
 			foreach (Transform child in go.m_transform.m_children) Collect(child.m_gameObject, list);
 		}
 
-		// By name, or by path "A/B" ("/A/B" from a root), among active objects only.
+		// By name, among active objects only.
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in Runtime.LiveObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (name.IndexOf('/') < 0) { if (go.name == name) return go; continue; }
-				string path = name.TrimStart('/');
-				if (name.StartsWith("/") && go.m_transform.m_parent != null) continue;
-				int cut = path.IndexOf('/');
-				if (go.name != path.Substring(0, cut)) continue;
-				Transform t = go.m_transform.Find(path.Substring(cut + 1));
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-			}
+				if (go.activeInHierarchy && go.name == name) return go;
 			return null;
 		}
 	}

@@ -3,10 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
-using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -17,7 +14,7 @@ namespace UnityEngine
 
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
-		public static object FromJson(string json, Type type)
+		static object FromJson(string json, Type type)
 		{
 			if (string.IsNullOrEmpty(json)) return null;
 			object obj = Activator.CreateInstance(type, true);
@@ -36,17 +33,6 @@ namespace UnityEngine
 				if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
 				Populate(objectToOverwrite, doc.RootElement);
 			}
-		}
-
-		public static string ToJson(object obj) => ToJson(obj, false);
-
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			if (obj == null) return "";
-			var ms = new MemoryStream();
-			using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-				WriteObject(w, obj);
-			return Encoding.UTF8.GetString(ms.ToArray());
 		}
 
 		// Serialized fields: public or [SerializeField], not static, readonly or [NonSerialized]; base classes first; engine base classes left out.
@@ -148,35 +134,6 @@ namespace UnityEngine
 			if (e.ValueKind == JsonValueKind.True) return "1";
 			if (e.ValueKind == JsonValueKind.False) return "0";
 			return null;
-		}
-
-		static void WriteObject(Utf8JsonWriter w, object obj)
-		{
-			w.WriteStartObject();
-			if (obj != null)
-				foreach (FieldInfo f in Fields(obj.GetType()))
-				{
-					w.WritePropertyName(f.Name);
-					Write(w, f.FieldType, f.GetValue(obj));
-				}
-			w.WriteEndObject();
-		}
-
-		static void Write(Utf8JsonWriter w, Type t, object v)
-		{
-			if (t == typeof(string)) w.WriteStringValue((string)v ?? "");
-			else if (t == typeof(bool)) w.WriteBooleanValue((bool)v);
-			else if (t == typeof(float)) w.WriteNumberValue((float)v);
-			else if (t == typeof(double)) w.WriteNumberValue((double)v);
-			else if (t == typeof(ulong)) w.WriteNumberValue((ulong)v);
-			else if (t.IsEnum || t.IsPrimitive) w.WriteNumberValue(Convert.ToInt64(v, CultureInfo.InvariantCulture));
-			else if (ElementType(t) is Type et)
-			{
-				w.WriteStartArray();
-				if (v != null) foreach (object item in (IEnumerable)v) Write(w, et, item);
-				w.WriteEndArray();
-			}
-			else WriteObject(w, v);
 		}
 	}
 }

@@ -78,11 +78,9 @@ namespace UnityEngine
 		public int fontSize { get; set; }
 	}
 
-	public sealed class GUILayoutOption { }
-
 	public static class GUILayout
 	{
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+		public static void Label(string text, GUIStyle style) { }
 	}
 
 	// The device's Java side is not here: each call is logged and answers nothing (default values); native

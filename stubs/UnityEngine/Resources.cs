@@ -12,18 +12,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 		static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-		static Object Load(string path, Type type)
-		{
-			Object found = null;
-			if (type.IsAssignableFrom(typeof(TextAsset))) found = Cached(path, typeof(TextAsset)) ?? LoadText(path);
-			if (found == null && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
-				found = Cached(path, typeof(GameObject)) ?? LoadPrefab(path);
-			if (found is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-			return found;
-		}
+		public static Object Load(string path) => Cached(path, typeof(TextAsset)) ?? LoadText(path) ?? Cached(path, typeof(GameObject)) ?? LoadPrefab(path);
+		public static T Load<T>(string path) where T : Object => Load(path) as T;
 
 		static Object Cached(string key, Type type) =>
 			s_cache.TryGetValue(type.Name + ":" + key, out Object o) && o ? o : null;
@@ -57,16 +47,8 @@ namespace UnityEngine
 			using (Runtime.Dormant())
 			{
 				go = new GameObject(key.Substring(key.LastIndexOf('/') + 1));
-				foreach (string path in entry.children)
-				{
-					Transform parent = go.transform;
-					foreach (string part in path.Split('/'))
-					{
-						Transform next = parent.Find(part);
-						if (next == null) { next = new GameObject(part).transform; next.SetParent(parent, false); }
-						parent = next;
-					}
-				}
+				foreach (string child in entry.children)
+					new GameObject(child).transform.SetParent(go.transform, false);
 				foreach (Type t in entry.scripts) go.AddComponent(t);
 				Placeholder.Fill(new List<GameObject> { go });
 			}

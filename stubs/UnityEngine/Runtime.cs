@@ -17,7 +17,6 @@ namespace UnityEngine
 		static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<Object> s_destroys = new List<Object>();
 		static readonly List<AsyncOperation> s_sceneLoads = new List<AsyncOperation>();
-		internal static readonly Dictionary<int, (string name, Type[] scripts)[]> s_scenes = new Dictionary<int, (string, Type[])[]>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static int s_dormant;
 		static bool s_inFrame, s_inEndOfFrame;
@@ -283,18 +282,6 @@ namespace UnityEngine
 					}
 					go.m_transform.m_parent?.m_children.Remove(go.m_transform);
 					break;
-				case Transform _:
-					Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-					break;
-				case Component comp:
-					if (comp is MonoBehaviour b)
-					{
-						if (b.m_onEnableCalled) { b.m_onEnableCalled = false; Call(b, "OnDisable"); }
-						Retire(b);
-					}
-					comp.m_gameObject.m_components.Remove(comp);
-					comp.m_destroyed = true;
-					break;
 				default:
 					obj.m_destroyed = true;
 					break;
@@ -349,8 +336,7 @@ namespace UnityEngine
 			{
 				if (!op.allowSceneActivation || Time.frameCount <= op.m_startFrame) continue;
 				s_sceneLoads.Remove(op);
-				if (s_scenes.TryGetValue(op.m_sceneIndex, out var roots)) LoadScene(roots);
-				else Debug.LogError("Scene with build index " + op.m_sceneIndex + " couldn't be loaded: it is not registered.");
+				Debug.LogError("Scene with build index " + op.m_sceneIndex + " couldn't be loaded: the host loads its scene itself (EngineHost.LoadScene).");
 				op.isDone = true;
 			}
 		}
@@ -369,7 +355,7 @@ namespace UnityEngine
 				go.m_destroyed = true;
 			}
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear();
-			s_destroys.Clear(); s_sceneLoads.Clear(); s_scenes.Clear();
+			s_destroys.Clear(); s_sceneLoads.Clear();
 			s_dormant = 0;
 			s_inFrame = s_inEndOfFrame = false;
 			Resources.Reset();

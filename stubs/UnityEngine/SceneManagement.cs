@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (no rendering/sound/physics): SceneManager loading the scenes the host registered.
+// Stand-in for the Unity engine (no rendering/sound/physics): SceneManager (no scene by build index here: a load completes with an error).
 namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (no rendering/sound/physics): Texture2D.LoadImage (takes a PNG's size from its header) and TextureFormat.
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public sealed partial class Texture2D
 	{

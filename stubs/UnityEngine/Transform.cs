@@ -79,19 +79,11 @@ namespace UnityEngine
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-		// A child by name or by path "A/B", inactive children included.
+		// A child by name, inactive children included.
 		public Transform Find(string n)
 		{
-			Transform cur = this;
-			foreach (string part in n.Split('/'))
-			{
-				if (part.Length == 0) continue;
-				Transform next = null;
-				foreach (Transform c in cur.m_children) if (c.m_gameObject.name == part) { next = c; break; }
-				if (next == null) return null;
-				cur = next;
-			}
-			return cur;
+			foreach (Transform c in m_children) if (c.m_gameObject.name == n) return c;
+			return null;
 		}
 
 		public IEnumerator GetEnumerator() => new List<Transform>(m_children).GetEnumerator();

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -13,7 +12,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient s_Client = new HttpClient();
 
-		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		volatile bool m_Done;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
@@ -23,19 +21,16 @@ namespace UnityEngine
 		// No post data: GET; else POST with the data as body. Headers that belong to the body (Content-Type) go on the content.
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
-			_ = Run(postData, headers);
+			_ = Run(url, postData, headers);
 		}
 
-		public string url { get; }
-		public bool isDone => m_Done;
 		bool IHostWaitable.IsDone => m_Done;
 		public byte[] bytes => m_Done ? m_Bytes : new byte[0];
 		public string text => m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : "";
 		public string error => m_Done ? m_Error : null;
 		public int bytesDownloaded => m_Done ? m_Bytes.Length : 0;
 
-		async Task Run(byte[] postData, Dictionary<string, string> headers)
+		async Task Run(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			try
 			{
@@ -49,19 +44,19 @@ namespace UnityEngine
 								req.Content.Headers.Remove(h.Key);
 								req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 							}
-					using (HttpResponseMessage resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
+					using (HttpResponseMessage resp = await s_Client.SendAsync(req).ConfigureAwait(false))
 					{
-						m_Bytes = await resp.Content.ReadAsByteArrayAsync(m_Cancel.Token).ConfigureAwait(false);
+						m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 						if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 					}
 				}
 			}
-			catch (OperationCanceledException) when (m_Cancel.IsCancellationRequested) { m_Error = "Request aborted"; }
 			catch (Exception e) { m_Error = e.Message; }
 			finally { m_Done = true; }
 		}
 
-		public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
+		// The game disposes a request only after it is done: nothing to release.
+		public void Dispose() { }
 	}
 
 	public class WWWForm
