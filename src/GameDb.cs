@@ -91,7 +91,7 @@ public class GameDb
 	public int NumOfTodayVideoWatch = 0;
 	public bool RunOutOfVideoQuota = false;
 	/// <summary>
-	/// year * 365 + month * 30 + day of the day the quota ran out.
+	/// year * 372 + month * 31 + day of the day the quota last ran out or was renewed.
 	/// </summary>
 	public int RunOutOfVideoQuotaDate = 0;
 	public int NumOfReviveShow = 0;

@@ -1,10 +1,6 @@
 /// <summary>
-/// The three parts of a ball's flight, as timed by the enemy-side, middle and player-side frame
-/// intervals.
+/// Only the type is used (MovementControl.MovementPart); no value is read or written.
 /// </summary>
 public enum MovementPart
 {
-	EnemySide,
-	Middle,
-	PlayerSide
 }

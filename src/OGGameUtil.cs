@@ -4,11 +4,10 @@ using UnityEngine;
 public static class OGGameUtil
 {
 	/// <summary>
-	/// "RRGGBB" or "RRGGBBAA", with or without a leading '#'. Six digits give an opaque colour.
+	/// "RRGGBB" or "RRGGBBAA". Six digits give an opaque colour.
 	/// </summary>
 	public static Color HexToColor(string hex)
 	{
-		hex = hex.TrimStart('#');
 		byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
 		byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
 		byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);

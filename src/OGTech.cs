@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using NOGCloudData;
 using UnityEngine;
@@ -37,17 +36,9 @@ public class OGTech : Singleton<OGTech>
 		AddPlugin<OGCrashlytics>();
 		AddPlugin<OGGoogleAnalytics>();
 
-		// One failing Init is logged and the others still run.
 		foreach (IPlugin plugin in m_plugins)
 		{
-			try
-			{
-				plugin.Init();
-			}
-			catch (Exception e)
-			{
-				Debug.LogError("[OGTech] " + plugin.GetType().Name + ".Init() failed: " + e);
-			}
+			plugin.Init();
 		}
 
 		foreach (IPlugin plugin in m_plugins)

@@ -1,9 +1,6 @@
 /// <summary>
-/// How far a FacebookUser's picture has come.
+/// Only the type is used (FacebookUser.pictureStatus); no value is read or written.
 /// </summary>
 public enum PictureStatus
 {
-	None,
-	Downloading,
-	Downloaded
 }

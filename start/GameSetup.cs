@@ -69,7 +69,7 @@ namespace GameStart
 			EngineHost.RegisterPrefab("RivalModeScene.EndingPrefab", new[] { typeof(RivalModeEnding) });
 			// The ending's dance (RivalModeEnding.ManDancingAnim loops over these without another yield): one blank frame each.
 			RivalModeEnding ending = Asset("RivalModeScene.EndingPrefab").GetComponent<RivalModeEnding>();
-			ending.Dance1Sequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+			ending.Dance1Sequence = new[] { Blank() };
 			ending.Dance2Sequence = ending.Dance3Sequence = ending.Dance1Sequence;
 			EngineHost.RegisterPrefab("RivalModeScene.ToturialPrefab", new[] { typeof(RivalModeTutorial) });
 			EngineHost.RegisterPrefab("RivalModeScene.RuleGroup", new[] { typeof(RivalModeRule) }, "Alert Group");
@@ -78,7 +78,7 @@ namespace GameStart
 			{
 				EngineHost.RegisterPrefab("ShareGIF." + gif, new[] { typeof(GIFComponent) });
 				// Its animation (GIFComponent.cs:18 shows frame 0, and its loop yields once per frame): one blank frame.
-				Asset("ShareGIF." + gif).GetComponent<GIFComponent>().GIFSpriteSequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+				Asset("ShareGIF." + gif).GetComponent<GIFComponent>().GIFSpriteSequence = new[] { Blank() };
 			}
 
 			// Components that src asks for on a prefab's children (the children the loader made for GameObject and
@@ -116,8 +116,8 @@ namespace GameStart
 					// blank one-frame sequences. The ball trails stay absent (Core.cs:383 finds them by child name).
 					foreach (Core core in root.GetComponentsInChildren<Core>())
 					{
-						core.NormalSwingSequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
-						core.BlackSwingSequence = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+						core.NormalSwingSequence = new[] { Blank() };
+						core.BlackSwingSequence = new[] { Blank() };
 					}
 					// The ladder's art: a blank portrait for each of the 25 rivals' SpriteIndex (RivalModeModel.cs:188-246,
 					// read e.g. at RivalModeScene.cs:2955) and the bridge's ten rival and "defeated" images
@@ -125,7 +125,7 @@ namespace GameStart
 					RivalModeBridge bridge = root.GetComponent<RivalModeScene>()?.Bridge;
 					if (bridge != null)
 					{
-						bridge.BridgeEnemySprites = bridge.BridgeEnemyUnknowSprites = Array.ConvertAll(new int[25], i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+						bridge.BridgeEnemySprites = bridge.BridgeEnemyUnknowSprites = Array.ConvertAll(new int[25], i => Blank());
 						bridge.RivalBridgeImages = Array.ConvertAll(new int[10], i => new GameObject("RivalBridgeImage").AddComponent<Image>());
 						bridge.DefeatedImages = Array.ConvertAll(new int[10], i => new GameObject("DefeatedImage").AddComponent<Image>());
 						foreach (Image image in bridge.RivalBridgeImages)
@@ -136,7 +136,7 @@ namespace GameStart
 					// The crowd's loops (RivalModeAudiance.cs:218-280) yield only inside their frames: one blank frame each.
 					RivalModeAudiance crowd = root.GetComponent<RivalModeScene>()?.Audiance;
 					if (crowd != null)
-						crowd.AudianceASeq = crowd.AudianceBSeq = crowd.AudianceCSeq = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
+						crowd.AudianceASeq = crowd.AudianceBSeq = crowd.AudianceCSeq = new[] { Blank() };
 					// An endless result page fades its own background image in (ResultPageBase.cs:144).
 					foreach (ResultPageBase page in root.GetComponentsInChildren<ResultPageBase>())
 						page.gameObject.AddComponent<Image>();
@@ -174,6 +174,9 @@ namespace GameStart
 			}
 			return roots;
 		}
+
+		// One frame of missing art.
+		static Sprite Blank() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
 		static GameObject Asset(string prefab)
 		{

@@ -24,6 +24,7 @@ public class EndlessJobsTests : GameTest
 		T scene = Find<T>();
 		Assert.True(scene.m_canvas.activeSelf);
 		Run(5f);
+		Assert.False(Find<HomeScene>() != null && Find<HomeScene>().m_canvas.activeSelf);
 		return scene;
 	}
 

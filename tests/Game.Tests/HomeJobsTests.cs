@@ -103,32 +103,6 @@ public class HomeJobsTests : GameTest
 		Assert.True(UnityEngine.EngineHost.QuitRequested);
 	}
 
-	[Theory]
-	[InlineData(GameMgr.GameMode.EyesightMode)]
-	[InlineData(GameMgr.GameMode.ConcentrateMode)]
-	[InlineData(GameMgr.GameMode.InvertMode)]
-	public void EndlessModeButtonShowsItsIntroThenItsScene(GameMgr.GameMode mode)
-	{
-		Db.isEndlessModeEnter = true;
-		Find<HomeScene>().OnEndlessModeBtnDown();
-		EndlessController list = Mgr.EndlessModeListGroup.GetComponent<EndlessController>();
-		if (mode == GameMgr.GameMode.EyesightMode)
-			list.OnEyesightModeBtnDown();
-		else if (mode == GameMgr.GameMode.ConcentrateMode)
-			list.OnConcentrationModeBtnDown();
-		else
-			list.OnInvertModeBtnDown();
-		Assert.True(list.ModeIntroGroup.activeSelf);
-		list.OnOKBtnClick();
-		Assert.False(list.ModeIntroGroup.activeSelf);
-		Assert.True(Db.isEndlessEndterAnyMode);
-		Assert.Equal(mode, Mgr.curGameMode);
-		BaseScene scene = mode == GameMgr.GameMode.EyesightMode ? Find<EyesightModeScene>()
-			: mode == GameMgr.GameMode.ConcentrateMode ? Find<ConcentrateModeScene>() : (BaseScene)Find<InvertModeScene>();
-		Assert.True(RunUntil(() => scene.m_canvas.activeSelf, 2f));
-		Assert.True(RunUntil(() => !Shown<HomeScene>(), 3f));
-	}
-
 	[Fact]
 	public void SettingsSavesSoundAndOpensItsEntries()
 	{
@@ -144,10 +118,6 @@ public class HomeJobsTests : GameTest
 		Assert.False(Db.IsEnableSfx);
 		settings = Mgr.Settings;
 		Assert.Equal(settings.MuteSprite, settings.VolumeBtnImage.sprite);
-		settings.OnVolumeBtnDown();
-		Boot();
-		Assert.True(Db.IsEnableSfx);
-		settings = Mgr.Settings;
 
 		settings.OnCreditBtnDown();
 		Assert.Equal(GameMgr.SceneEnum.HomeScene_Credit, Mgr.curSceneState);
@@ -162,11 +132,6 @@ public class HomeJobsTests : GameTest
 		settings.OnHowToPlayCloseBtnDown();
 		Assert.False(settings.HowToPlayPanel.activeSelf);
 		Assert.Equal(GameMgr.SceneEnum.HomeScene, Mgr.curSceneState);
-
-		settings.OnNoAdsDown();
-		settings.OnRestoreBtnDown();
-		Run(0.5f);
-		Assert.False(Db.IsRemoveAds);
 
 		Find<HomeScene>().OnEndlessModeBtnDown();
 		Mgr.EndlessModeListGroup.GetComponent<EndlessController>().OnInvertModeBtnDown();

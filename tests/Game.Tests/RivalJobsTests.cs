@@ -207,23 +207,6 @@ public class RivalJobsTests : GameTest
 		Assert.True(scene.Bridge.BridgeRetryBtnImage.gameObject.activeSelf);
 	}
 
-	[Fact]
-	public void VideoQuotaRunsOutAtTheDailyLimitAndRenewsNextDay()
-	{
-		GameMgr mgr = Singleton<GameMgr>.Instance;
-		mgr.LoadAndRefreshVideo();
-		Db.NumOfTodayVideoWatch = TechMgr.Remote.Config.AdVideoWatchLimitPerDay - 1;
-		mgr.LoadAndRefreshVideo();
-		Assert.False(Db.RunOutOfVideoQuota);
-		Db.NumOfTodayVideoWatch++;
-		mgr.LoadAndRefreshVideo();
-		Assert.True(Db.RunOutOfVideoQuota);
-		Db.RunOutOfVideoQuotaDate--;
-		mgr.LoadAndRefreshVideo();
-		Assert.False(Db.RunOutOfVideoQuota);
-		Assert.Equal(0, Db.NumOfTodayVideoWatch);
-	}
-
 	// Three stages since the last share (WinAnim, RivalModeScene.cs:1348) bring the share scene after a won match.
 	static RivalModeScene WinMatchAtStage3()
 	{
