@@ -1,5 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, 1.x API). No store and no payment: initialization reports the
-// products it was given, every purchase answers unpaid (OnPurchaseFailed), a restore completes and finds nothing.
+// products it was given, every purchase answers unpaid (OnPurchaseFailed), a restore answers false (nothing found).
 // Answers come on a later engine frame. Only a test's own call to StoreStandIn.MarkBoughtForTest makes a purchase
 // go through.
 using System;
@@ -180,7 +180,7 @@ namespace UnityEngine.Purchasing
 				StandInFrames.Later(() =>
 				{
 					Log("RestoreTransactions done: nothing to restore");
-					callback(true);
+					callback(false);
 				});
 			}
 		}
