@@ -1,10 +1,9 @@
 // Replacement for the SimpleJSON library (old JSONClass/JSONData naming), written for the members src uses:
 // parse JSON text into nodes, read them by key/index, build arrays/objects and write them back as JSON text.
 // A missing key or index gives a node that equals null, converts to a null string and has Value "".
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
+using System.Text.Json;
 
 namespace SimpleJSON
 {
@@ -47,207 +46,36 @@ namespace SimpleJSON
 		public override bool Equals(object obj) => this == obj;
 		public override int GetHashCode() => base.GetHashCode();
 
-		// Empty or blank text gives null; text that is not JSON throws a FormatException.
+		// Empty or blank text gives null; text that is not JSON throws (System.Text.Json does the parsing).
 		public static JSONNode Parse(string aJSON)
 		{
 			if (string.IsNullOrWhiteSpace(aJSON))
 				return null;
-			Reader r = new Reader(aJSON);
-			JSONNode node = r.ReadValue();
-			r.SkipBlank();
-			if (r.pos < aJSON.Length)
-				throw r.Error("unexpected text after the value");
-			return node;
+			using (JsonDocument doc = JsonDocument.Parse(aJSON))
+				return From(doc.RootElement);
 		}
 
-		internal static void WriteString(StringBuilder sb, string s)
+		static JSONNode From(JsonElement e)
 		{
-			sb.Append('"');
-			foreach (char c in s)
+			switch (e.ValueKind)
 			{
-				switch (c)
-				{
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					default:
-						if (c < ' ')
-							sb.Append("\\u").Append(((int)c).ToString("x4"));
-						else
-							sb.Append(c);
-						break;
-				}
-			}
-			sb.Append('"');
-		}
-
-		sealed class Reader
-		{
-			readonly string s;
-			public int pos;
-
-			public Reader(string text) { s = text; }
-
-			public FormatException Error(string what) => new FormatException("JSON parse error at " + pos + ": " + what);
-
-			public void SkipBlank()
-			{
-				while (pos < s.Length && char.IsWhiteSpace(s[pos]))
-					pos++;
-			}
-
-			public JSONNode ReadValue()
-			{
-				SkipBlank();
-				if (pos >= s.Length)
-					throw Error("a value is missing");
-				char c = s[pos];
-				if (c == '{')
-					return ReadObject();
-				if (c == '[')
-					return ReadArray();
-				if (c == '"')
-					return new JSONData(ReadString());
-				if (c == '-' || (c >= '0' && c <= '9'))
-					return ReadNumber();
-				if (Word("true"))
-					return new JSONData("true", true);
-				if (Word("false"))
-					return new JSONData("false", true);
-				if (Word("null"))
-					return JSONNull.Literal;
-				throw Error("unexpected character '" + c + "'");
-			}
-
-			bool Word(string w)
-			{
-				if (string.CompareOrdinal(s, pos, w, 0, w.Length) != 0)
-					return false;
-				pos += w.Length;
-				return true;
-			}
-
-			JSONNode ReadObject()
-			{
-				JSONClass obj = new JSONClass();
-				pos++;
-				SkipBlank();
-				if (pos < s.Length && s[pos] == '}')
-				{
-					pos++;
+				case JsonValueKind.Object:
+					JSONClass obj = new JSONClass();
+					foreach (JsonProperty p in e.EnumerateObject())
+						obj.Add(p.Name, From(p.Value));
 					return obj;
-				}
-				while (true)
-				{
-					SkipBlank();
-					if (pos >= s.Length || s[pos] != '"')
-						throw Error("a key string is expected");
-					string key = ReadString();
-					SkipBlank();
-					if (pos >= s.Length || s[pos] != ':')
-						throw Error("':' is expected");
-					pos++;
-					obj.Add(key, ReadValue());
-					SkipBlank();
-					if (pos < s.Length && s[pos] == ',')
-					{
-						pos++;
-						continue;
-					}
-					if (pos < s.Length && s[pos] == '}')
-					{
-						pos++;
-						return obj;
-					}
-					throw Error("',' or '}' is expected");
-				}
-			}
-
-			JSONNode ReadArray()
-			{
-				JSONArray arr = new JSONArray();
-				pos++;
-				SkipBlank();
-				if (pos < s.Length && s[pos] == ']')
-				{
-					pos++;
+				case JsonValueKind.Array:
+					JSONArray arr = new JSONArray();
+					foreach (JsonElement item in e.EnumerateArray())
+						arr.Add(From(item));
 					return arr;
-				}
-				while (true)
-				{
-					arr.Add(ReadValue());
-					SkipBlank();
-					if (pos < s.Length && s[pos] == ',')
-					{
-						pos++;
-						continue;
-					}
-					if (pos < s.Length && s[pos] == ']')
-					{
-						pos++;
-						return arr;
-					}
-					throw Error("',' or ']' is expected");
-				}
-			}
-
-			string ReadString()
-			{
-				StringBuilder sb = new StringBuilder();
-				pos++;
-				while (true)
-				{
-					if (pos >= s.Length)
-						throw Error("unterminated string");
-					char c = s[pos++];
-					if (c == '"')
-						return sb.ToString();
-					if (c != '\\')
-					{
-						sb.Append(c);
-						continue;
-					}
-					if (pos >= s.Length)
-						throw Error("unterminated escape");
-					char e = s[pos++];
-					switch (e)
-					{
-						case '"': sb.Append('"'); break;
-						case '\\': sb.Append('\\'); break;
-						case '/': sb.Append('/'); break;
-						case 'b': sb.Append('\b'); break;
-						case 'f': sb.Append('\f'); break;
-						case 'n': sb.Append('\n'); break;
-						case 'r': sb.Append('\r'); break;
-						case 't': sb.Append('\t'); break;
-						case 'u':
-							if (pos + 4 > s.Length || !int.TryParse(s.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int code))
-								throw Error("bad \\u escape");
-							sb.Append((char)code);
-							pos += 4;
-							break;
-						default: throw Error("bad escape '\\" + e + "'");
-					}
-				}
-			}
-
-			JSONNode ReadNumber()
-			{
-				int start = pos;
-				if (s[pos] == '-')
-					pos++;
-				while (pos < s.Length && "0123456789.eE+-".IndexOf(s[pos]) >= 0)
-					pos++;
-				string text = s.Substring(start, pos - start);
-				if (!double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out _))
-					throw Error("bad number '" + text + "'");
-				return new JSONData(text, true);
+				case JsonValueKind.String: return new JSONData(e.GetString());
+				case JsonValueKind.Null: return JSONNull.Literal;
+				default: return new JSONData(e.GetRawText(), true);
 			}
 		}
+
+		internal static void WriteString(StringBuilder sb, string s) => sb.Append(JsonSerializer.Serialize(s));
 	}
 
 	// A string, or (from parsing) a number or true/false kept as its JSON text.
