@@ -67,19 +67,11 @@ namespace GameStart
 
 			EngineHost.RegisterPrefab("HomeScene.TournamentInfoPrefab", new[] { typeof(TournamentInfo) });
 			EngineHost.RegisterPrefab("RivalModeScene.EndingPrefab", new[] { typeof(RivalModeEnding) });
-			// The ending's dance (RivalModeEnding.ManDancingAnim loops over these without another yield): one blank frame each.
-			RivalModeEnding ending = Asset("RivalModeScene.EndingPrefab").GetComponent<RivalModeEnding>();
-			ending.Dance1Sequence = new[] { Blank() };
-			ending.Dance2Sequence = ending.Dance3Sequence = ending.Dance1Sequence;
 			EngineHost.RegisterPrefab("RivalModeScene.ToturialPrefab", new[] { typeof(RivalModeTutorial) });
 			EngineHost.RegisterPrefab("RivalModeScene.RuleGroup", new[] { typeof(RivalModeRule) }, "Alert Group");
 			EngineHost.RegisterPrefab("HowToPlayPanel", new[] { typeof(HowToPlayInstruction) });
 			foreach (string gif in new[] { "GIFPrefab001_BoxStep", "GIFPrefab002_TwistingBum", "GIFPrefab003_HandUpDown", "GIFPrefab004_A3Cut" })
-			{
 				EngineHost.RegisterPrefab("ShareGIF." + gif, new[] { typeof(GIFComponent) });
-				// Its animation (GIFComponent.cs:18 shows frame 0, and its loop yields once per frame): one blank frame.
-				Asset("ShareGIF." + gif).GetComponent<GIFComponent>().GIFSpriteSequence = new[] { Blank() };
-			}
 
 			// Components that src asks for on a prefab's children (the children the loader made for GameObject and
 			// Canvas fields, or the named ones above).
@@ -112,12 +104,24 @@ namespace GameStart
 					GameObject canvas = root.GetComponent<BaseScene>().m_canvas;
 					canvas.AddComponent<Canvas>();
 					canvas.SetActive(false);
-					// The players' swing art, which the scenes show by its first frame (e.g. EyesightModeScene.cs:525):
-					// blank one-frame sequences. The ball trails stay absent (Core.cs:383 finds them by child name).
+					// The ball trails that Core, the scenes and the tutorial find by child name (Core.cs:230-255): each
+					// name the code builds from Core's position table, a ball to the player (From, its slow serve, its
+					// miss) or back to the rival (To, the rival's miss), and the serve's.
 					foreach (Core core in root.GetComponentsInChildren<Core>())
 					{
-						core.NormalSwingSequence = new[] { Blank() };
-						core.BlackSwingSequence = new[] { Blank() };
+						foreach (Core.ManStandingInfo p in core.ManStandingInfoList_Galaxy)
+							foreach (string to in new[] { p.ToLeft, p.ToRight })
+							{
+								Trail<BallTrail_Lose>(core, "Lose-" + p.From + "-" + to);
+								if (p.From.StartsWith("A"))
+									Trail<BallTrail_To>(core, "To-" + p.From + "-" + to);
+								else
+								{
+									Trail<BallTrail_From>(core, "From-" + p.From + "-" + to);
+									Trail<BallTrail_From>(core, "From-" + p.From + "-" + to + "-Slow");
+								}
+							}
+						Trail<BallTrail_From>(core, "FirstBallTrail");
 					}
 					// The ladder's art: a blank portrait for each of the 25 rivals' SpriteIndex (RivalModeModel.cs:188-246,
 					// read e.g. at RivalModeScene.cs:2955) and the bridge's ten rival and "defeated" images
@@ -133,10 +137,6 @@ namespace GameStart
 						foreach (Image image in bridge.DefeatedImages)
 							image.transform.SetParent(bridge.RivalBridgeScrollContent, false);
 					}
-					// The crowd's loops (RivalModeAudiance.cs:218-280) yield only inside their frames: one blank frame each.
-					RivalModeAudiance crowd = root.GetComponent<RivalModeScene>()?.Audiance;
-					if (crowd != null)
-						crowd.AudianceASeq = crowd.AudianceBSeq = crowd.AudianceCSeq = new[] { Blank() };
 					// An endless result page fades its own background image in (ResultPageBase.cs:144).
 					foreach (ResultPageBase page in root.GetComponentsInChildren<ResultPageBase>())
 						page.gameObject.AddComponent<Image>();
@@ -159,24 +159,35 @@ namespace GameStart
 					settings.CreditPanel.AddComponent<ScrollRect>();
 				}
 				else if (root.name == "EndlessModeListGroup")
-				{
-					// The eyesight entry animates its eight "E" images by index (EyesightModeListComponent.cs:49-75).
-					var eImages = new Image[8];
-					for (int i = 0; i < eImages.Length; i++)
-					{
-						var e = new GameObject("EImage" + (i + 1));
-						e.transform.SetParent(root.transform, false);
-						eImages[i] = e.AddComponent<Image>();
-					}
-					root.GetComponent<EyesightModeListComponent>().EImages = eImages;
 					root.SetActive(false);
-				}
 			}
 			return roots;
 		}
 
 		// One frame of missing art.
 		static Sprite Blank() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+
+		// A trail's blank art, with placeholders for the prefab's frame values: a ball to the player runs 30 frames,
+		// touches the table and opens the hit window at frame 10, shows the lose image at 18 and closes the window at 20
+		// (Core.cs:403); a return touches the rival's table at frame 24 of 30; a miss runs 20 frames at 0.03 s.
+		static void Trail<T>(Core core, string name) where T : BallTrail
+		{
+			var go = new GameObject(name + " Image");
+			go.transform.SetParent(core.transform, false);
+			BallTrail trail = go.AddComponent<T>();
+			trail.TrailImage = go.AddComponent<Image>();
+			trail.SpriteSequence = Array.ConvertAll(new int[trail is BallTrail_Lose ? 20 : 30], i => Blank());
+			if (trail is BallTrail_From from)
+			{
+				from.TouchTableFrame = from.HitBackStartFrame = 10;
+				from.ChangeToLoseTrailFrame = 18;
+				from.HitBackEndFrame = 20;
+			}
+			else if (trail is BallTrail_To back)
+				back.TouchTableFrame = 24;
+			else
+				((BallTrail_Lose)trail).FrameInterval = 0.03f;
+		}
 
 		static GameObject Asset(string prefab)
 		{

@@ -129,7 +129,7 @@ namespace UnityEngine
 		{
 			Type ft = f.FieldType;
 			if (ft == typeof(string)) return "";
-			if (ft.IsArray) return ft.GetArrayRank() == 1 ? Array.CreateInstance(ft.GetElementType(), 0) : null;
+			if (ft.IsArray) return ft.GetArrayRank() == 1 ? ArtItems(ft.GetElementType(), owner, f.Name, depth) : null;
 			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
 			if (typeof(Object).IsAssignableFrom(ft))
 			{
@@ -168,6 +168,17 @@ namespace UnityEngine
 				return o;
 			}
 			return null;
+		}
+
+		// The art a scene lists (Sprite[] frames, Image[] pictures) gets a few blank items, enough for the indices the
+		// game reads (e.g. the A3 swing's frame 6, Core.cs:832); other arrays stay empty.
+		static Array ArtItems(Type type, MonoBehaviour owner, string name, int depth)
+		{
+			bool art = type == typeof(Sprite) || (type == typeof(UI.Image) && depth < MaxDepth);
+			Array items = Array.CreateInstance(type, art ? 8 : 0);
+			for (int i = 0; i < items.Length; i++)
+				items.SetValue(type == typeof(Sprite) ? Sprite.Create(null, default, default) : (object)NewChild(owner, name).AddComponent<UI.Image>(), i);
+			return items;
 		}
 
 		// The scene (or prefab) being filled first, then the live scene's active objects.

@@ -1,8 +1,7 @@
 using System;
 using Xunit;
 
-// Rallies stop where Core looks its ball trails up by child name (Core.cs:383, thrown at :459): only the game's
-// prefabs hold them. The tests send the rally's events to the mode the way Core would (SetToBall, SetFromBall, Lose).
+// Rallies are played through Core: returns by the hit buttons, a miss by letting the ball pass.
 public class EndlessJobsTests : GameTest
 {
 	static GameMgr Mgr => GameMgr.Instance;
@@ -31,17 +30,14 @@ public class EndlessJobsTests : GameTest
 	static void WinPoint(EyesightModeScene scene)
 	{
 		int score = scene.PlayerScore;
-		while (scene.PlayerScore == score)
-		{
-			scene.SetToBall();
-			scene.SetFromBall();
-		}
+		ReturnUntil(scene, () => scene.PlayerScore != score);
 		Assert.True(RunUntil(() => !scene.TouchBlockPanel.enabled, 6f));
 	}
 
+	// The next ball is missed, and the result page shows.
 	static void ShowResult(ResultPageBase page, GameMgr.SceneEnum retryState)
 	{
-		Assert.True(RunUntil(() => Mgr.curSceneState == retryState, 3f));
+		Assert.True(RunUntil(() => Mgr.curSceneState == retryState, 12f));
 		Assert.True(page.gameObject.activeSelf);
 		Assert.True(RunUntil(() => page.RetryBtnImage.raycastTarget, 3f));
 	}
@@ -64,7 +60,6 @@ public class EndlessJobsTests : GameTest
 		Assert.Equal("2", scene.ScoreText.text);
 		Assert.Equal(0.85f, scene.BTCore.transform.localScale.x, 3);
 
-		scene.Lose();
 		ShowResult(scene.ResultPage, GameMgr.SceneEnum.EyesightModeScene_Retry);
 		Assert.Equal("BEST 2", scene.ResultPage.BestScoreText.text);
 		Assert.Equal((2f, "D", 1), (Db.EyesightData.BestScore, Db.EyesightData.ScoreClass, Db.EyesightData.RetryCount));
@@ -72,8 +67,6 @@ public class EndlessJobsTests : GameTest
 		scene.OnRetryBtnCLick();
 		Assert.True(RunUntil(() => Mgr.curSceneState == GameMgr.SceneEnum.EyesightModeScene, 3f));
 		Assert.Equal((1, "1"), (scene.PlayerScore, scene.ScoreText.text));
-		Run(3f);
-		scene.Lose();
 		ShowResult(scene.ResultPage, GameMgr.SceneEnum.EyesightModeScene_Retry);
 		Assert.Equal(("1", "BEST 2"), (scene.ResultPage.ScoreText.text, scene.ResultPage.BestScoreText.text));
 		Assert.Equal((2f, 2), (Db.EyesightData.BestScore, Db.EyesightData.RetryCount));
@@ -96,13 +89,11 @@ public class EndlessJobsTests : GameTest
 		Run(3f);
 		Assert.Equal(paused, scene.ConcentrateTime);
 		scene.OnResumeBtnClick();
-		Run(3f);
-		scene.SetToBall();
-		scene.SetFromBall();
+		Return(scene);
 
-		scene.Lose();
-		float time = scene.ConcentrateTime;
 		ShowResult(scene.ResultPage, GameMgr.SceneEnum.ConcentrateModeScene_Retry);
+		float time = scene.ConcentrateTime;
+		Run(1f);
 		Assert.Equal(time, scene.ConcentrateTime);
 		Assert.InRange(time, 3.5f, 4.5f);
 		Assert.Equal(string.Format("{0:F1}", time).Replace(".", "'"), scene.ResultPage.ScoreText.text);
@@ -120,14 +111,9 @@ public class EndlessJobsTests : GameTest
 		var scene = EnterFromList<InvertModeScene>(list => list.OnInvertModeBtnDown());
 		Assert.Equal(GameMgr.SceneEnum.InvertModeScene, Mgr.curSceneState);
 		for (int i = 0; i < 12; i++)
-		{
-			scene.SetToBall();
-			scene.SetFromBall();
-			Run(0.5f);
-		}
+			Return(scene);
 		Assert.Equal(("2", "1"), (scene.ScorePad_one.PlayerScoreTotalText.text, scene.ScorePad_ten.PlayerScoreTotalText.text));
 
-		scene.Lose();
 		ShowResult(scene.ResultPage, GameMgr.SceneEnum.InvertModeScene_Retry);
 		Assert.Equal(("12", "BEST 12"), (scene.ResultPage.ScoreText.text, scene.ResultPage.BestScoreText.text));
 		Assert.Equal((12f, "B", 1), (Db.InvertData.BestScore, Db.InvertData.ScoreClass, Db.InvertData.RetryCount));

@@ -60,6 +60,27 @@ public abstract class GameTest : IDisposable
 		return done();
 	}
 
+	// The player's return through Core: when the hit window opens, the scene's hit button on the side that the ball
+	// comes to (GoLeft for A1, GoRight for A2 and A3), or on the other side.
+	protected static void Return(BaseScene scene, bool wrongSide = false)
+	{
+		var core = (Core)scene.GetType().GetField("BTCore").GetValue(scene);
+		Assert.True(RunUntil(() => core.IsAbleToHitBack, 10f), "no hit window opened");
+		scene.GetType().GetMethod((core.ManAHitPos == "A1") != wrongSide ? "GoLeft" : "GoRight").Invoke(scene, null);
+		RunUntil(() => !core.IsInSwingColddown, 2f);
+	}
+
+	// Returns each ball until done (e.g. the rival misses and the score moves).
+	protected static void ReturnUntil(BaseScene scene, Func<bool> done)
+	{
+		var core = (Core)scene.GetType().GetField("BTCore").GetValue(scene);
+		while (!done())
+		{
+			Return(scene);
+			RunUntil(() => done() || core.IsAbleToHitBack, 5f);
+		}
+	}
+
 	static void Frame(float deltaTime)
 	{
 		EngineHost.Frame(deltaTime);

@@ -16,24 +16,21 @@ public class RivalJobsTests : GameTest
 		return Scene;
 	}
 
-	// The rally's events (Core stops at its trail look-up, Core.cs:383, so they are called as Core would):
-	// returns until the level's goal, then the rival's miss.
+	// Returns each ball through Core until the rival misses the last one.
 	static void WinPoint(RivalModeScene scene)
 	{
-		for (int i = 0; i < 50 && scene.RivalModeModel.Level_Goal() - scene.RoundCount != 0; i++)
-		{
-			scene.SetFromBall();
-			scene.SetToBall();
-		}
-		scene.SetFromBall();
+		int score = scene.PlayerScore;
+		ReturnUntil(scene, () => scene.PlayerScore != score);
 		Run(4);
 	}
 
-	// The player's miss; a lost point (not the match) is replayed by a tap on the table.
+	// A swing on the wrong side, then the ball passes; a lost point (not the match) is replayed by a tap on the table.
 	static void LosePoint(RivalModeScene scene, bool tap)
 	{
-		scene.SetFromBall();
-		scene.Lose();
+		int score = scene.EnemyScore;
+		Return(scene, wrongSide: true);
+		Assert.True(RunUntil(() => scene.EnemyScore != score, 5));
+		Assert.Equal(Core.MissHitState.WrongSide, scene.BTCore.MissHitInfo);
 		Run(4);
 		if (tap)
 			scene.OnTouchPanelClick();
@@ -77,7 +74,7 @@ public class RivalJobsTests : GameTest
 		Assert.True(scene.Bridge.BridgeRetryBtnImage.gameObject.activeSelf);
 
 		scene.OnRetryBtnCLick();
-		Run(5);
+		Run(3);
 		Assert.Equal(0, scene.EnemyScore);
 		Assert.Equal(GameMgr.SceneEnum.RivalModeScene, Singleton<GameMgr>.Instance.curSceneState);
 
@@ -163,14 +160,12 @@ public class RivalJobsTests : GameTest
 	{
 		Db.OutterStageOrder = 1;
 		RivalModeScene scene = EnterLadder();
-		Run(2);
 		WinPoint(scene);
 		WinPoint(scene);
 		LosePoint(scene, true);
 		LosePoint(scene, true);
-		scene.SetFromBall();
-		scene.Lose();
-		Assert.True(RunUntil(() => Db.NumOfReviveShow == 1, 4));
+		Return(scene, wrongSide: true);
+		Assert.True(RunUntil(() => Db.NumOfReviveShow == 1, 8));
 		Assert.True(scene.Revive.gameObject.activeSelf);
 		return scene;
 	}
@@ -212,7 +207,6 @@ public class RivalJobsTests : GameTest
 	{
 		Db.OutterStageOrder = 3;
 		RivalModeScene scene = EnterLadder();
-		Run(2);
 		for (int p = 0; p < 3; p++)
 			WinPoint(scene);
 		Assert.True(RunUntil(() => Singleton<GameMgr>.Instance.curSceneState == GameMgr.SceneEnum.RivalModeScene_GIFShareShow, 8));
