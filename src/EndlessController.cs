@@ -106,9 +106,6 @@ public class EndlessController : MonoBehaviour {
     /// Handle of Eyesight mode button down.
     /// </summary>
     public void OnEyesightModeBtnDown() {
-        // Set before the intro check so the mode is already recorded while the intro alert is
-        // showing.
-        Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.EyesightMode;
         // First pick shows the intro and returns; OnOKBtnClick then sets the flag and calls this
         // method again, which takes the launch path.
         if (!TechMgr.Datastore.GameDb.EyesightData.HasModeIntroShow) {
@@ -119,6 +116,8 @@ public class EndlessController : MonoBehaviour {
         }
         // Already true on this path, since the check above returned when it was false.
         TechMgr.Datastore.GameDb.EyesightData.HasModeIntroShow = true;
+        // Set past the intro, so an intro left by close or back keeps the mode the list was opened from.
+        Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.EyesightMode;
         if (Singleton<GameMgr>.Instance.curSceneState == GameMgr.SceneEnum.HomeScene) {
             FindObjectOfType<HomeScene>().OnEyesightModeBtnDown();
         }
@@ -138,7 +137,6 @@ public class EndlessController : MonoBehaviour {
     /// Handle of Concentration mode button down.
     /// </summary>
     public void OnConcentrationModeBtnDown() {
-        Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.ConcentrateMode;
         // Same intro-then-launch flow as the eyesight handler, using the concentrate data and
         // scene.
         if (!TechMgr.Datastore.GameDb.ConcentrateData.HasModeIntroShow) {
@@ -148,6 +146,7 @@ public class EndlessController : MonoBehaviour {
             return;
         }
         TechMgr.Datastore.GameDb.ConcentrateData.HasModeIntroShow = true;
+        Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.ConcentrateMode;
         if (Singleton<GameMgr>.Instance.curSceneState == GameMgr.SceneEnum.HomeScene) {
             FindObjectOfType<HomeScene>().OnConcentrationModeBtnDown();
         }
@@ -165,7 +164,6 @@ public class EndlessController : MonoBehaviour {
     /// Handle of Inversion mode button down.
     /// </summary>
     public void OnInvertModeBtnDown() {
-        Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.InvertMode;
         // The invert intro uses a taller alert (1351 versus 1203.4) with the bar and OK button
         // placed further out to fit its text.
         if (!TechMgr.Datastore.GameDb.InvertData.HasModeIntroShow) {
@@ -175,6 +173,7 @@ public class EndlessController : MonoBehaviour {
             return;
         }
         TechMgr.Datastore.GameDb.InvertData.HasModeIntroShow = true;
+        Singleton<GameMgr>.Instance.curGameMode = GameMgr.GameMode.InvertMode;
         if (Singleton<GameMgr>.Instance.curSceneState == GameMgr.SceneEnum.HomeScene) {
             FindObjectOfType<HomeScene>().OnInvertModeBtnDown();
         }

@@ -51,7 +51,7 @@ public static class OGKey
 	public static readonly string OGGeoipUrl = "http://127.0.0.1:" + ServerPort + "/geoip";
 	public static readonly string OGGeoipUserID = "YOUR_GEOIP_USER_ID";
 	public static readonly string OGGeoipLicenseKey = "YOUR_GEOIP_LICENSE_KEY";
-	public static readonly string FacebookAppID = string.Empty;
+	public static readonly string FacebookAppID = "YOUR_FACEBOOK_APP_ID";
 	public static readonly string FacebookAppNamespace = string.Empty;
 
 	//-----Ads-----

@@ -125,6 +125,8 @@ namespace GameStart
 					RivalModeBridge bridge = root.GetComponent<RivalModeScene>()?.Bridge;
 					if (bridge != null)
 					{
+						// BridgeGroup is the bridge's own object: the lose screen activates only it, then runs coroutines on the bridge.
+						bridge.BridgeGroup = bridge.gameObject;
 						bridge.BridgeEnemySprites = bridge.BridgeEnemyUnknowSprites = Array.ConvertAll(new int[25], i => Blank());
 						bridge.RivalBridgeImages = Array.ConvertAll(new int[10], i => new GameObject("RivalBridgeImage").AddComponent<Image>());
 						bridge.DefeatedImages = Array.ConvertAll(new int[10], i => new GameObject("DefeatedImage").AddComponent<Image>());

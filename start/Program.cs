@@ -54,6 +54,8 @@ namespace GameStart
 				if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
 			}
 			if (EngineHost.QuitRequested) Console.WriteLine("[start] Application.Quit");
+			// As on a phone, the app gets the pause (the game saves on it) and one more frame before it is ended.
+			else { EngineHost.SendApplicationPause(true); EngineHost.Frame(FrameSeconds); }
 			GameSetup.Server.Stop();
 			return 0;
 		}

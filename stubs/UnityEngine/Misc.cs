@@ -83,17 +83,23 @@ namespace UnityEngine
 		public static void Label(string text, GUIStyle style) { }
 	}
 
-	// The device's Java side is not here: each call is logged and answers nothing (default values); native
-	// callbacks come back only when the host sends them (the start's "Script.Method args" line).
+	// The device's Java side is not here: each call is logged and answers nothing (default values), or a stand-in
+	// object of its own where an AndroidJavaObject is asked for; native callbacks come back only when the host
+	// sends them (the start's "Script.Method args" line).
 	public class AndroidJavaObject
 	{
 		readonly string m_ClassName;
 		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
 		public void Call(string methodName, params object[] args) => Log(methodName, args);
-		public ReturnType Call<ReturnType>(string methodName, params object[] args) { Log(methodName, args); return default; }
-		public FieldType GetStatic<FieldType>(string fieldName) { Log(fieldName, null); return default; }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { Log(methodName, args); return default; }
+		public ReturnType Call<ReturnType>(string methodName, params object[] args) => Log<ReturnType>(methodName, args);
+		public FieldType GetStatic<FieldType>(string fieldName) => Log<FieldType>(fieldName, null);
+		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => Log<ReturnType>(methodName, args);
 		void Log(string member, object[] args) => Debug.Log("[Android stand-in] " + m_ClassName + "." + member + "(" + string.Join(", ", args ?? new object[0]) + ")");
+		T Log<T>(string member, object[] args)
+		{
+			Log(member, args);
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(m_ClassName + "." + member) : default;
+		}
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

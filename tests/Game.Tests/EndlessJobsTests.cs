@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 // Rallies stop where Core looks its ball trails up by child name (Core.cs:383, thrown at :459): only the game's
@@ -44,6 +45,29 @@ public class EndlessJobsTests : GameTest
 		Assert.True(RunUntil(() => Mgr.curSceneState == retryState, 3f));
 		Assert.True(page.gameObject.activeSelf);
 		Assert.True(RunUntil(() => page.RetryBtnImage.raycastTarget, 3f));
+	}
+
+	[Fact]
+	public void AModeIntroLeftByTheCloseButtonOrTheBackKeyLeavesHomeAsItWas()
+	{
+		Find<HomeScene>().OnEndlessModeBtnDown();
+		Find<HomeScene>().OnEndlessIntroOkBtnDown();
+		Run(1f);
+		EndlessController list = Find<EndlessController>();
+		list.OnEyesightModeBtnDown();
+		list.OnEndlessModeListCloseBtnDown();
+		Run(0.5f);
+		Assert.Equal(GameMgr.SceneEnum.HomeScene, Mgr.curSceneState);
+		Assert.True(Mgr.Settings.SettingBtnTouchPanel.enabled);
+
+		Find<HomeScene>().OnEndlessModeBtnDown();
+		list.OnConcentrationModeBtnDown();
+		Input.HostPressKey(KeyCode.Escape);
+		Run(0.5f);
+		Assert.True(Mgr.Settings.SettingBtnTouchPanel.enabled);
+		Input.HostPressKey(KeyCode.Escape);
+		Run(0.1f);
+		Assert.True(EngineHost.QuitRequested);
 	}
 
 	[Fact]

@@ -75,6 +75,7 @@ public class RivalJobsTests : GameTest
 		Assert.Equal(1, Db.OutterStageRetryCount[0]);
 		Assert.Equal(0, Db.NumOfReviveShow);
 		Assert.True(scene.Bridge.BridgeRetryBtnImage.gameObject.activeSelf);
+		Assert.True(scene.Bridge.gameObject.activeInHierarchy);
 
 		scene.OnRetryBtnCLick();
 		Run(5);

@@ -292,7 +292,6 @@ public class TechJobsTests : GameTest
 		Assert.Contains("[Fabric stand-in] Fabric.Initialize()", log);
 		Assert.Contains("[Firebase stand-in] LogEvent App_First_Open", log);
 		Assert.Contains("[Firebase stand-in] SetUserProperty country=US", log);
-		// OGKey carries no Facebook app id, so OGFacebook.Init skips FB.Init.
-		Assert.DoesNotContain("FB.Init", log);
+		Assert.Contains("[Facebook stand-in] FB.Init(appId YOUR_FACEBOOK_APP_ID", log);
 	}
 }
