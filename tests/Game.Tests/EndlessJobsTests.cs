@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 // Rallies are played through Core: returns by the hit buttons, a miss by letting the ball pass.
@@ -40,6 +41,29 @@ public class EndlessJobsTests : GameTest
 		Assert.True(RunUntil(() => Mgr.curSceneState == retryState, 12f));
 		Assert.True(page.gameObject.activeSelf);
 		Assert.True(RunUntil(() => page.RetryBtnImage.raycastTarget, 3f));
+	}
+
+	[Fact]
+	public void AModeIntroLeftByTheCloseButtonOrTheBackKeyLeavesHomeAsItWas()
+	{
+		Find<HomeScene>().OnEndlessModeBtnDown();
+		Find<HomeScene>().OnEndlessIntroOkBtnDown();
+		Run(1f);
+		EndlessController list = Find<EndlessController>();
+		list.OnEyesightModeBtnDown();
+		list.OnEndlessModeListCloseBtnDown();
+		Run(0.5f);
+		Assert.Equal(GameMgr.SceneEnum.HomeScene, Mgr.curSceneState);
+		Assert.True(Mgr.Settings.SettingBtnTouchPanel.enabled);
+
+		Find<HomeScene>().OnEndlessModeBtnDown();
+		list.OnConcentrationModeBtnDown();
+		Input.HostPressKey(KeyCode.Escape);
+		Run(0.5f);
+		Assert.True(Mgr.Settings.SettingBtnTouchPanel.enabled);
+		Input.HostPressKey(KeyCode.Escape);
+		Run(0.1f);
+		Assert.True(EngineHost.QuitRequested);
 	}
 
 	[Fact]
