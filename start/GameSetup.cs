@@ -58,7 +58,7 @@ namespace GameStart
 			EngineHost.RegisterPrefab("OGBackdoorKnob", new[] { typeof(OGBackdoorKnobScript) });
 			EngineHost.RegisterPrefab("OGBackdoorPanel", new[] { typeof(OGBackdoorPanelScript) });
 			EngineHost.RegisterPrefab("OGBackdoorButton", new[] { typeof(Button) }, "Text");
-			EngineHost.RegisterPrefab("OGBackdoorTitle", new[] { typeof(Text), typeof(OGBackdoorTitleScript) });
+			EngineHost.RegisterPrefab("OGBackdoorTitle", new[] { typeof(Text), typeof(OGBackdoorTitleScript), typeof(Button), typeof(BackdoorTitleClick) });
 			EngineHost.RegisterPrefab("OGBackdoorSpacing", Type.EmptyTypes);
 			EngineHost.RegisterPrefab("OGBackdoorInputField", new[] { typeof(InputField) }, "Placeholder");
 			EngineHost.RegisterPrefab("OGRateUsTutorialPrefab", new[] { typeof(OGRateUsTutorialController) });
@@ -193,5 +193,11 @@ namespace GameStart
 				throw new InvalidOperationException("asset table: prefab " + prefab + " has no child " + child);
 			return t.gameObject;
 		}
+	}
+
+	// The backdoor title's click, as its prefab would set it: the title folds and unfolds the entries under it.
+	public sealed class BackdoorTitleClick : MonoBehaviour
+	{
+		void Awake() => GetComponent<Button>().onClick.AddListener(GetComponent<OGBackdoorTitleScript>().OnTitleClick);
 	}
 }

@@ -29,7 +29,7 @@ namespace GameStart
 			Console.OutputEncoding = Encoding.UTF8;
 			GameSetup.Boot();
 			Console.WriteLine("[start] data folder: " + Application.persistentDataPath);
-			Console.WriteLine("[start] type a command (Script.Method [args] | type TEXT | key NAME | touch x,y [x,y ...] SECONDS | wait SECONDS | pause | resume | quit)");
+			Console.WriteLine("[start] type a command (Script.Method [args] | press LABEL | type TEXT | key NAME | touch x,y [x,y ...] SECONDS | wait SECONDS | pause | resume | quit)");
 
 			var reader = new Thread(() =>
 			{
@@ -111,6 +111,7 @@ namespace GameStart
 						else s_busyUntil = now + wait;
 						return;
 					case "touch": Touch(rest); return;
+					case "press": PressLabel(string.Join(" ", SplitArgs(rest))); return;
 				}
 				if (verb.Contains('.')) { Press(verb, rest); return; }
 				Console.WriteLine("[start] unknown command '" + verb + "'");
@@ -190,6 +191,20 @@ namespace GameStart
 			}
 			Console.WriteLine("[start] no " + script.Name + "." + methodName + " takes (" + string.Join(" ", args) + "); it takes: "
 				+ string.Join(" | ", candidates.Select(m => "(" + string.Join(", ", m.GetParameters().Select(p => p.ParameterType.Name + " " + p.Name)) + ")")));
+		}
+
+		// A UI button press: invokes the click of the one active Button whose own Text (GetComponentInChildren, as src labels it) reads the label.
+		static void PressLabel(string label)
+		{
+			UnityEngine.UI.Button[] found = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>()
+				.Where(b => b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == label).ToArray();
+			if (found.Length != 1)
+			{
+				Console.WriteLine("[start] " + (found.Length == 0 ? "no" : found.Length.ToString()) + " active buttons read '" + label + "'; nothing pressed");
+				return;
+			}
+			found[0].onClick.Invoke();
+			Console.WriteLine("[start] pressed '" + label + "'");
 		}
 
 		static Type FindScript(string name)

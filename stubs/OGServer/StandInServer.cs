@@ -23,7 +23,7 @@ namespace OGServer
 		public record AnalyticsPost(IReadOnlyDictionary<string, string> Form);
 		public record RequestRecord(string Path, IReadOnlyDictionary<string, string> Form);
 
-		// Settings: OG_SERVER_PORT (the game's OGKey reads the same one) and OG_GEOIP_COUNTRY.
+		// Settings: OG_SERVER_PORT (the game's OGKey reads the same one), OG_GEOIP_COUNTRY and OG_BACKDOOR_PASSWORD.
 		static int PortSetting => int.TryParse(Environment.GetEnvironmentVariable("OG_SERVER_PORT"), out int p) ? p : 18080;
 		static string CountrySetting => Environment.GetEnvironmentVariable("OG_GEOIP_COUNTRY") is { Length: > 0 } c ? c.ToUpperInvariant() : "US";
 
@@ -106,7 +106,7 @@ namespace OGServer
 				case "/api/config":
 					return Config(Get(form, "key"), Get(form, "environment"));
 				case "/api/backdoor/authenticate":
-					return Text(200, "password failed");
+					return Text(200, Environment.GetEnvironmentVariable("OG_BACKDOOR_PASSWORD") is { Length: > 0 } pw && Get(form, "password") == pw ? "success" : "password failed");
 				case "/api/promotion/redeem":
 					return Json(200, "{\"isSuceess\":false,\"isDifferentSku\":false,\"isDisableCode\":false,\"isExceed\":false,\"isExpired\":false}");
 				case "/api/rate-us/feedback":

@@ -77,22 +77,30 @@ public class TechJobsTests : GameTest
 	[Fact]
 	public void BackdoorPanelOfAnAuthorisedUserTurnsOnTheGameHack()
 	{
-		// The path an authorised user takes: what OpenBackdoorCoroutine does on a "success" reply (OGBackdoor.cs:347-348),
-		// then the knob's TryToOpenBackdoor. The server stand-in never gives that reply.
-		TechMgr.Backdoor.Db.backdoorAllowed = true;
-		TechMgr.Datastore.SaveModelToDisk<OGBackdoorDb>();
-		TechMgr.Backdoor.TryToOpenBackdoor();
-		Run(0.2f);
+		// The knob, then the password that the server stand-in is given for this test only.
+		Environment.SetEnvironmentVariable("OG_BACKDOOR_PASSWORD", "test-only-password");
+		try
+		{
+			Hold(3.5f);
+			Hold(3.5f);
+			Assert.True(TouchScreenKeyboard.HostAnswer("test-only-password"));
+			Assert.True(RunUntil(() => TechMgr.Backdoor.prefabCtrl != null, 5f));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("OG_BACKDOOR_PASSWORD", null);
+		}
+		Assert.True(TechMgr.Backdoor.Db.backdoorAllowed);
 		OGBackdoorPanelScript panel = TechMgr.Backdoor.prefabCtrl;
 		Assert.True(panel.view.activeSelf);
 		Assert.True(TechMgr.Stats.db.hasOpenedBackdoor);
 		Button hack = panel.contentPanel.Cast<Transform>().Select(t => t.GetComponent<Button>())
-			.Single(b => b != null && b.transform.Find("Text").GetComponent<Text>().text == "Enable Game Hack");
+			.Single(b => b != null && b.transform.Find("Text")?.GetComponent<Text>().text == "Enable Game Hack");
 		hack.onClick.Invoke();
 		Assert.True(GameMgr.Instance.isEnableGameHack);
 		Db.OutterStageOrder = 4;
 		Button reset = panel.contentPanel.Cast<Transform>().Select(t => t.GetComponent<Button>())
-			.Single(b => b != null && b.transform.Find("Text").GetComponent<Text>().text == "Reset all Data & Reload");
+			.Single(b => b != null && b.transform.Find("Text")?.GetComponent<Text>().text == "Reset all Data & Reload");
 		reset.onClick.Invoke();
 		Assert.Equal("[OGDatastore] All data reset. Init GameMgr.", panel.statusText.text);
 		Assert.Equal(0, Db.OutterStageOrder);
