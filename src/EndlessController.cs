@@ -92,6 +92,7 @@ public class EndlessController : MonoBehaviour {
         else if (Singleton<GameMgr>.Instance.curGameMode == GameMgr.GameMode.InvertMode) {
             Singleton<GameMgr>.Instance.SetCurScene(GameMgr.SceneEnum.InvertModeScene_Retry);
         }
+        ModeIntroGroup.SetActive(false);
         Singleton<GameMgr>.Instance.EndlessModeListGroup.SetActive(false);
     }
 

@@ -57,6 +57,7 @@ public class EndlessJobsTests : GameTest
 		Assert.True(Mgr.Settings.SettingBtnTouchPanel.enabled);
 
 		Find<HomeScene>().OnEndlessModeBtnDown();
+		Assert.False(list.ModeIntroGroup.activeSelf);
 		list.OnConcentrationModeBtnDown();
 		Input.HostPressKey(KeyCode.Escape);
 		Run(0.5f);
