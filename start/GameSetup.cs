@@ -118,8 +118,7 @@ namespace GameStart
 								else
 								{
 									Trail<BallTrail_From>(core, "From-" + p.From + "-" + to);
-									if (p.From == "B1")		// B2 and B3 serve fast (e.g. RivalModeScene.cs:497)
-										Trail<BallTrail_From>(core, "From-" + p.From + "-" + to + "-Slow");
+									Trail<BallTrail_From>(core, "From-" + p.From + "-" + to + "-Slow");
 								}
 							}
 						Trail<BallTrail_From>(core, "FirstBallTrail");
