@@ -50,6 +50,7 @@ namespace GameStart
 				Server = new StandInServer();
 				Server.Start();
 			}
+			WWW.HostRedirect("https://sheets.googleapis.com", Server.Root);
 			return Server;
 		}
 

@@ -1,6 +1,7 @@
 // Stands in for the game maker's server (OGServer: remote config, cross-sell config, backdoor, promotion,
 // rate-us feedback, cloud data, analytics) and for the geoip web service, as a plain HTTP server on 127.0.0.1.
 // Routes follow OGKey: <root>/api/..., <root>/remote/config, <root>/geoip, plus <root>/images/... for cross-sell images.
+// It also stands in for the sheet service that OGTuner reads (<root>/v4/spreadsheets/<id>/values/<range>).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -37,6 +38,7 @@ namespace OGServer
 
 		static readonly string DataDirectory = Path.Combine(AppContext.BaseDirectory, "OGServerData");
 		public string Country { get; } = CountrySetting;
+		public string Root => m_root;
 		public bool IsRunning => m_listener != null && m_listener.IsListening;
 
 		public IReadOnlyList<Feedback> FeedbackReceived { get { lock (m_lock) return m_feedback.ToList(); } }
@@ -99,6 +101,7 @@ namespace OGServer
 		{
 			if (path == "/geoip") return Json(200, Geoip());
 			if (path.StartsWith("/images/") && method == "GET") return (200, "image/png", BlankPng(Path.GetFileName(path)));
+			if (path.StartsWith("/v4/spreadsheets/") && method == "GET") return SheetValues(path.Split('/'));
 			if (method != "POST") return Text(404, "Error: not found");
 			switch (path)
 			{
@@ -152,6 +155,16 @@ namespace OGServer
 			if (!File.Exists(file))
 				return Text(200, "Error: config [" + key + "] for environment [" + environment + "] not found");
 			return (200, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("{SERVER}", m_root)));
+		}
+
+		// The sheet service: /v4/spreadsheets/<id>/values/<range> answers one cell's text from Data/sheets/<id>.json
+		// (cell name to text); an unknown spreadsheet or cell is not found.
+		(int, string, byte[]) SheetValues(string[] parts)
+		{
+			string file = parts.Length == 6 && parts[4] == "values" ? Path.Combine(DataDirectory, "sheets", parts[3] + ".json") : null;
+			if (file != null && File.Exists(file) && JsonNode.Parse(File.ReadAllText(file))[parts[5]] is JsonNode cell)
+				return Json(200, new JsonObject { ["range"] = parts[5], ["majorDimension"] = "ROWS", ["values"] = new JsonArray(new JsonArray((string)cell)) }.ToJsonString(PlainJson));
+			return Json(404, "{\"error\":{\"code\":404,\"message\":\"Requested entity was not found.\",\"status\":\"NOT_FOUND\"}}");
 		}
 
 		// Country names and ids come from Data/geoip-countries.json; an unlisted code is answered with its code only.

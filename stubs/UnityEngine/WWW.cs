@@ -16,11 +16,18 @@ namespace UnityEngine
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
 
+		// The host points an outside service's root (e.g. https://sheets.googleapis.com) at a stand-in on this machine.
+		static readonly Dictionary<string, string> s_Redirects = new Dictionary<string, string>();
+		public static void HostRedirect(string fromRoot, string toRoot) { lock (s_Redirects) s_Redirects[fromRoot] = toRoot; }
+
 		public WWW(string url) : this(url, null, null) { }
 
 		// No post data: GET; else POST with the data as body. Headers that belong to the body (Content-Type) go on the content.
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
+			lock (s_Redirects)
+				foreach (KeyValuePair<string, string> r in s_Redirects)
+					if (url.StartsWith(r.Key, StringComparison.OrdinalIgnoreCase)) url = r.Value + url.Substring(r.Key.Length);
 			_ = Run(url, postData, headers);
 		}
 

@@ -117,6 +117,16 @@ public class DataJobsTests : GameTest
 	}
 
 	[Fact]
+	public void TunerLoadsItsSetsFromTheSheet()
+	{
+		Find<OGTuner>().GetSheetValue();
+		Assert.True(RunUntil(() => TechMgr.Tuner.TunerDB.ABSet.Count == 3, 5f));
+		Assert.Equal("Sheet-B", TechMgr.Tuner.TunerDB.ABSet[1].name);
+		Assert.Same(TechMgr.Tuner.TunerDB.ABSet[TechMgr.Analytics.m_autoDb.tunerSelectedSetOrder], TechMgr.Tuner.selectedABSet);
+		Assert.Equal(TechMgr.Tuner.selectedABSet.difficultyLevel, TechMgr.Analytics.m_autoDb.tunerSelectedDifficultyLevel);
+	}
+
+	[Fact]
 	public void StatsCountAppTimeSessionsAndDays()
 	{
 		OGStatsDb stats = TechMgr.Stats.db;
