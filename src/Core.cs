@@ -825,9 +825,8 @@ public class Core : MonoBehaviour
                 ManAA3Image.enabled = true;
                 // This speeds up or slows the rest of the From trail so the remaining window
                 // frames last about 0.207 s in total. Example: window end 20 at index 11 gives
-                // 0.207 / 9 = 0.023 s. If curSpriteIndex equals hitBackEndFrame, this divides by
-                // zero and gives an infinite float.
-                float delay = 0.207f / (hitBackEndFrame - curSpriteIndex);
+                // 0.207 / 9 = 0.023 s. On the window's last frame it counts as one remaining frame.
+                float delay = 0.207f / (hitBackEndFrame == curSpriteIndex ? 1 : hitBackEndFrame - curSpriteIndex);
                 FromBallTrailAnimDelay = new WaitForSeconds(delay);
                 for (int i = 0; i < ManAA3SwingSequenceTmp.Length; i++)
                 {

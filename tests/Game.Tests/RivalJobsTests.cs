@@ -238,4 +238,25 @@ public class RivalJobsTests : GameTest
 		Assert.Equal(6, Db.RivalMode_CurShareGIFIndex);
 		Assert.True(RunUntil(() => Db.OutterStageOrder == 4, 6));
 	}
+
+	[Fact]
+	public void AnA3ReturnOnTheWindowsLastFrameEndsThePoint()
+	{
+		RivalModeScene scene = EnterLadder();
+		Find<RivalModeRule>().OnOKBtnClick();
+		Run(3);
+		Core core = scene.BTCore;
+		for (int n = 0; n < 200; n++)
+		{
+			Assert.True(RunUntil(() => core.IsAbleToHitBack, 20), "no hit window opened");
+			if (core.ManAHitPos == "A3")
+				break;
+			Return(scene);
+		}
+		Assert.Equal("A3", core.ManAHitPos);
+		Assert.True(RunUntil(() => core.curSpriteIndex_Getter == core.hitBackEndFrame, 2));
+		int score = scene.PlayerScore + scene.EnemyScore;
+		scene.GoRight();
+		Assert.True(RunUntil(() => scene.PlayerScore + scene.EnemyScore != score, 5));
+	}
 }
