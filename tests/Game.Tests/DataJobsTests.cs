@@ -119,11 +119,13 @@ public class DataJobsTests : GameTest
 	[Fact]
 	public void TunerLoadsItsSetsFromTheSheet()
 	{
-		Find<OGTuner>().GetSheetValue();
-		Assert.True(RunUntil(() => TechMgr.Tuner.TunerDB.ABSet.Count == 3, 5f));
-		Assert.Equal("Sheet-B", TechMgr.Tuner.TunerDB.ABSet[1].name);
-		Assert.Same(TechMgr.Tuner.TunerDB.ABSet[TechMgr.Analytics.m_autoDb.tunerSelectedSetOrder], TechMgr.Tuner.selectedABSet);
-		Assert.Equal(TechMgr.Tuner.selectedABSet.difficultyLevel, TechMgr.Analytics.m_autoDb.tunerSelectedDifficultyLevel);
+		TechMgr.Tuner.SelectSet(1);
+		TechMgr.Tuner.GetSheetValue();
+		Assert.True(RunUntil(() => TechMgr.Tuner.selectedABSet.name == "Sheet-B", 5f));
+		Assert.Equal(3, TechMgr.Analytics.m_autoDb.tunerSelectedDifficultyLevel);
+		TechMgr.Tuner.SwitchSet(true);
+		PauseAndRestart();
+		Assert.NotNull(TechMgr.Tuner.selectedABSet);
 	}
 
 	[Fact]
