@@ -85,7 +85,7 @@ public class Audios : MonoBehaviour {
 
 		AudioSource backgroundMusicSource = AudioSources[0];
 		if( backgroundMusicSource != null ) {
-			backgroundMusicSource.Play();
+			backgroundMusicSource.UnPause();
 		}
 	}
 
@@ -215,7 +215,7 @@ public class Audios : MonoBehaviour {
 	{
 		for (int i=0; i<AudioSources.Length; ++i) {
 			AudioSource source = AudioSources [i];
-			source.Play ();
+			source.UnPause ();
 		}
 
 	}
