@@ -22,13 +22,12 @@ public class FontUtils : MonoBehaviour {
 	public CacheFont FontTmp;
 
 	/// <summary>
-	/// The coroutine is called without StartCoroutine, so its body never runs, and a freshly made
-	/// CacheFont has a null font.
+	/// Starts the coroutine that caches the glyphs for the font, size and style set in FontTmp.
 	/// </summary>
 	public void PreCache() {
 		
-		CacheFont cf = new CacheFont();
-		PrecacheFontGlyphs(cf.theFont, cf.size, cf.style, kPrecacheFontGlyphsString);
+		CacheFont cf = FontTmp;
+		StartCoroutine(PrecacheFontGlyphs(cf.theFont, cf.size, cf.style, kPrecacheFontGlyphsString));
 	}
 
 	/// <summary>
