@@ -25,6 +25,8 @@ public class HomeScene : BaseScene
     private bool isHomeBallBounceSfxPlayed = false;
     private bool isInit;
     private bool isTournamentInfoClose;
+    private bool isHomeBallShadowBaseYSet;
+    private float homeBallShadowBaseY;
 
     protected override void OnViewEnable()
     {
@@ -154,7 +156,11 @@ public class HomeScene : BaseScene
             Home_BallShadowImage.enabled = true;
         });
         float lowestY = -745f - (888 * (1 - GameMgr.Instance.UIScaleFactor));
-        Home_BallShadowImage.rectTransform.localPosition = new Vector3(Home_BallShadowImage.rectTransform.localPosition.x, Home_BallShadowImage.rectTransform.localPosition.y - 888 * (1 - GameMgr.Instance.UIScaleFactor), 0);
+        if (!isHomeBallShadowBaseYSet) {
+            isHomeBallShadowBaseYSet = true;
+            homeBallShadowBaseY = Home_BallShadowImage.rectTransform.localPosition.y;
+        }
+        Home_BallShadowImage.rectTransform.localPosition = new Vector3(Home_BallShadowImage.rectTransform.localPosition.x, homeBallShadowBaseY - 888 * (1 - GameMgr.Instance.UIScaleFactor), 0);
         while (true)
         {
             {
