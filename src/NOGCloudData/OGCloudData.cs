@@ -125,6 +125,7 @@ namespace NOGCloudData {
         {
 			if(!OGKey.EnableAllTech || !OGKey.EnableOGCloudData){
 				if(m_logEnabled) Debug.Log("OGCloudData.GetMultipleUserData() OGKey.EnableAllTech or OGKey.EnableOGCloudData false");
+				if(onGetMultipleUserDataComplete != null) onGetMultipleUserDataComplete("TechNotEnable", null);
 				return;
 			}
 			if (keys.Count > 100) {
