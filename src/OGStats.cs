@@ -50,7 +50,8 @@ public class OGStats : BasePlugin, IOGStats
 
         // Removing before adding keeps a repeated Init from subscribing the handler twice.
         TechMgr.Remote.onRemoteConfigRefreshedDelegate -= OGStats_onRemoteConfigRefreshedDelegate;
-        TechMgr.Remote.onRemoteConfigRefreshedDelegate += OGStats_onRemoteConfigRefreshedDelegate;
+        if (!_db.isUserAlreadyBeSampled)
+            TechMgr.Remote.onRemoteConfigRefreshedDelegate += OGStats_onRemoteConfigRefreshedDelegate;
     }
 
     /// <summary>
@@ -115,7 +116,7 @@ public class OGStats : BasePlugin, IOGStats
         _db.isUserAlreadyBeSampled = true;
         TechMgr.Datastore.SaveModelToDisk<OGStatsDb> ();
         // Unsubscribing limits this to one roll per Init, even if the config refreshes again. The
-        // next launch's Init subscribes again.
+        // next launch's Init subscribes again only while no roll has been saved.
         TechMgr.Remote.onRemoteConfigRefreshedDelegate -= OGStats_onRemoteConfigRefreshedDelegate;
     }
 

@@ -164,6 +164,11 @@ public class DataJobsTests : GameTest
 		TechMgr.Analytics.PostDataToServerIfOk();
 		Run(0.5f);
 		Assert.Equal(1, posts());
+		File.SetLastWriteTime(Path.Combine(DataPath, "OGRemote", "RemoteConfig.xml"), DateTime.Now.AddHours(-7));
+		PauseAndRestart();
+		Run(2f);
+		Assert.False(TechMgr.Stats.db.isUserInSampleRange);
+		Assert.Equal(1, posts());
 	}
 
 	[Fact]
