@@ -52,6 +52,7 @@ public class RivalModeEnding : MonoBehaviour
     public Sprite BigUploadSprite;
     public Sprite SmallUploadSprite;
     int endingBGMId;
+    string endingNowFirstText;
 
     public void Show_RivalModeEnding()
     {
@@ -87,6 +88,7 @@ public class RivalModeEnding : MonoBehaviour
         // before it pops in again.
         EndingNowText.transform.localPosition = new Vector3(0f, 351f, 0f);
         EndingNowText.rectTransform.localScale = Vector3.zero;
+        if (endingNowFirstText == null) endingNowFirstText = EndingNowText.text;
         EndingNowText.text = "You Are";
         EndingNowText.color = OGGameUtil.HexToColor("161616FF");
         // Cancels every tween on the Audios object, including any fade still running, so the new
@@ -241,6 +243,7 @@ public class RivalModeEnding : MonoBehaviour
         BgImage.color = OGGameUtil.HexToColor("FFCB3900");
         CrownImage.rectTransform.localScale = Vector3.zero;
         EndingNowText.rectTransform.localPosition = new Vector3(0, -113, 0);
+        if (endingNowFirstText != null) EndingNowText.text = endingNowFirstText;
         EndingNowText.rectTransform.localScale = Vector3.zero;
         EndingNowText.color = OGGameUtil.HexToColor("161616FF");
         ShiningGroup.transform.localPosition = new Vector3(0, 40, 0);
