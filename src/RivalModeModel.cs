@@ -491,10 +491,11 @@ public class RivalModeModel : MonoBehaviour {
 	public RoundData BallData(RoundData _curRoundData, FirstVariation firstVariation, SecondVariation secondVariation)
 	{
 		var data = new RoundData();
+		data.IsFromLeft = _curRoundData.IsFromLeft;
 		switch (firstVariation) 
 		{
-		// IsFromLeft is not copied here, so it keeps the default of a new RoundData. The same
-		// applies under ChangeFastSlow unless the second variation is SuddenlySlow.
+		// IsFromLeft keeps the previous ball's side, copied above. The same applies under
+		// ChangeFastSlow.
 		case FirstVariation.ChangeNothing:
 			data.MovementType = _curRoundData.MovementType;
 			break;

@@ -134,6 +134,16 @@ public class RivalJobsTests : GameTest
 	}
 
 	[Fact]
+	public void ABallKeepsItsSideUnlessItsGroupChangesDirection()
+	{
+		RivalModeModel model = Scene.RivalModeModel;
+		var fromLeft = new RoundData { IsFromLeft = true, MovementType = MovementType.Slow };
+		Assert.True(model.BallData(fromLeft, FirstVariation.ChangeNothing, SecondVariation.Nothing).IsFromLeft);
+		Assert.True(model.BallData(fromLeft, FirstVariation.ChangeFastSlow, SecondVariation.Impulse).IsFromLeft);
+		Assert.False(model.BallData(fromLeft, FirstVariation.ChangeDirection, SecondVariation.Nothing).IsFromLeft);
+	}
+
+	[Fact]
 	public void SkippingTheTutorialCountsAsAPassAndOpensTheLadder()
 	{
 		Find<HomeScene>().OnLetsFightBtnClick_CheckSurvey();
