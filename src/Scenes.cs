@@ -146,8 +146,8 @@ public class Scenes : MonoBehaviour
         }
         else
         {
-            // An already open screen is shown rather than hidden.
-            scene.SetViewActive(true);
+            // An already open screen is hidden.
+            scene.SetViewActive(false);
         }
     }
 
