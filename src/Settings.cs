@@ -148,7 +148,7 @@ public class Settings : MonoBehaviour
 					SettingListGroup.SetActive(IsSettingShow);
 					// Opening the menu in a game mode hides the settings button itself. Closing
 					// brings it back with the pause sprite.
-					SettingBtnHide(0.05F);
+					FadeOutSettingBtn(0.05F);
 
 					LeanTween.delayedCall(0.5f, () => { Singleton<GameMgr>.Instance.canBack = true; });
 				}
@@ -189,7 +189,7 @@ public class Settings : MonoBehaviour
 
 					CoachImage.gameObject.SetActive(IsSettingShow);
 					SettingListGroup.SetActive(IsSettingShow);
-					SettingBtnHide(0.05F);
+					FadeOutSettingBtn(0.05F);
 					LeanTween.delayedCall(0.5f, () => { Singleton<GameMgr>.Instance.canBack = true; });
 				}
 				else
@@ -228,7 +228,7 @@ public class Settings : MonoBehaviour
 
 					CoachImage.gameObject.SetActive(IsSettingShow);
 					SettingListGroup.SetActive(IsSettingShow);
-					SettingBtnHide(0.05F);
+					FadeOutSettingBtn(0.05F);
 					LeanTween.delayedCall(0.5f, () => { Singleton<GameMgr>.Instance.canBack = true; });
 				}
 				else
@@ -265,7 +265,7 @@ public class Settings : MonoBehaviour
 
 					CoachImage.gameObject.SetActive(IsSettingShow);
 					SettingListGroup.SetActive(IsSettingShow);
-					SettingBtnHide(0.05F);
+					FadeOutSettingBtn(0.05F);
 					LeanTween.delayedCall(0.5f, () => { Singleton<GameMgr>.Instance.canBack = true; });
 				}
 				else
@@ -467,6 +467,14 @@ public class Settings : MonoBehaviour
 	{
 		SettingBtnImage.rectTransform.sizeDelta = new Vector2(58f, 64f);
 		SettingBtnImage.sprite = ListSprite;
+	}
+
+	private void FadeOutSettingBtn(float time)
+	{
+		SettingBtnTouchPanel.enabled = false;
+		LeanTween.alpha(SettingBtnImage.rectTransform, 0f, time);
+		LeanTween.alpha(SettingBtnBgImage.rectTransform, 0f, time);
+		LeanTween.alpha(SettingBtnShadowImage.rectTransform, 0f, time);
 	}
 
 	public void OnPurchaseFailed(string errstr)

@@ -77,6 +77,7 @@ public class EndlessJobsTests : GameTest
 		Mgr.Settings.OnSettingBtnDown();
 		Run(1f);
 		Assert.True(scene.PauseGroup.activeSelf);
+		Assert.True(Mgr.Settings.CoachImage.gameObject.activeSelf);
 		scene.OnResumeBtnClick();
 		Run(0.5f);
 		Assert.False(scene.PauseGroup.activeSelf);
