@@ -39,8 +39,9 @@ public class TournamentInfo : MonoBehaviour
 
     public void Show()
     {
-        // Both click flags are never cleared, so showing this a second time skips both waits for
-        // the button.
+        // Both click flags are cleared so each showing waits for the button again.
+        tournamentInfo_IsCoolBtnClick = false;
+        tournamentInfo_IsOKBtnClick = false;
         StartCoroutine("TournamentInfoShow");
     }
 
