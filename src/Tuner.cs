@@ -277,7 +277,7 @@ public class Tuner : MonoBehaviour
     /// </summary>
     public RoundData Level_GetRoundDataNotDelete(int round)
     {
-        if (round == 1)
+        if (round == 0)
             return firstRoundData;
 
         string selectGroup = CurLevelGroupSequence[Random.Range(0, CurLevelGroupSequence.Count)];
