@@ -296,6 +296,7 @@ public class Tuner : MonoBehaviour
 	public RoundData BallData(RoundData _curRoundData, FirstVariation firstVariation, SecondVariation secondVariation)
 	{
 		RoundData nextRoundData = new RoundData();
+		nextRoundData.IsFromLeft = _curRoundData.IsFromLeft;
 		// 이전 라운드 정보에 따라서 자연스럽게 다음 라운드에서의 정보를 생성한다.
 		switch (firstVariation)
 		{
