@@ -48,7 +48,7 @@ public class Scenes : MonoBehaviour
 
     public void PopupAndHideScene<T>() where T : BaseScene
     {
-        StartCoroutine(WaitPopupAnidHideSnene<T>());
+        StartCoroutine(WaitPopupAndHideScene<T>());
     }
 
     IEnumerator WaitAndPopupScene<T>() where T : BaseScene
@@ -119,7 +119,7 @@ public class Scenes : MonoBehaviour
         }
     }
 
-    IEnumerator WaitPopupAnidHideSnene<T>() where T : BaseScene
+    IEnumerator WaitPopupAndHideScene<T>() where T : BaseScene
     {
         yield return new WaitForEndOfFrame();
 
