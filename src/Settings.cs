@@ -123,18 +123,18 @@ public class Settings : MonoBehaviour
 
 			case GameMgr.SceneEnum.RivalModeScene:
 				Debug.Log("TOOOOODQWD");
-				Core tmp1 = UnityEngine.Object.FindObjectOfType<Core>();
-				RivalModeScene tmp2 = UnityEngine.Object.FindObjectOfType<RivalModeScene>();
+				Core rivalCore = UnityEngine.Object.FindObjectOfType<Core>();
+				RivalModeScene rivalScene = UnityEngine.Object.FindObjectOfType<RivalModeScene>();
 				// Either component may be absent from the scene, so each is paused only if it was
 				// found.
-				if (tmp1 != null)
+				if (rivalCore != null)
 				{
-					tmp1.Pause(IsSettingShow);
+					rivalCore.Pause(IsSettingShow);
 				}
 
-				if (tmp2 != null)
+				if (rivalScene != null)
 				{
-					tmp2.Pause(IsSettingShow);
+					rivalScene.Pause(IsSettingShow);
 				}
 
 				SettingBtnImage.rectTransform.sizeDelta = new Vector2(58f, 64f) * 0.75f;
@@ -174,12 +174,12 @@ public class Settings : MonoBehaviour
 			case GameMgr.SceneEnum.EyesightModeScene:
 
 				Debug.Log("TOOOOODQWD");
-				Core tmp3 = UnityEngine.Object.FindObjectOfType<Core>();
-				EyesightModeScene tmp4 = UnityEngine.Object.FindObjectOfType<EyesightModeScene>();
-				if (tmp3 != null)
-					tmp3.Pause(IsSettingShow);
-				if (tmp4 != null)
-					tmp4.Pause(IsSettingShow);
+				Core eyesightCore = UnityEngine.Object.FindObjectOfType<Core>();
+				EyesightModeScene eyesightScene = UnityEngine.Object.FindObjectOfType<EyesightModeScene>();
+				if (eyesightCore != null)
+					eyesightCore.Pause(IsSettingShow);
+				if (eyesightScene != null)
+					eyesightScene.Pause(IsSettingShow);
 
 
 				SettingBtnImage.rectTransform.sizeDelta = new Vector2(58f, 64f) * 0.75f;
@@ -213,12 +213,12 @@ public class Settings : MonoBehaviour
 			case GameMgr.SceneEnum.ConcentrateModeScene:
 
 				Debug.Log("TOOOOODQWD");
-				Core tmp5 = UnityEngine.Object.FindObjectOfType<Core>();
-				ConcentrateModeScene tmp6 = UnityEngine.Object.FindObjectOfType<ConcentrateModeScene>();
-				if (tmp5 != null)
-					tmp5.Pause(IsSettingShow);
-				if (tmp6 != null)
-					tmp6.Pause(IsSettingShow);
+				Core concentrateCore = UnityEngine.Object.FindObjectOfType<Core>();
+				ConcentrateModeScene concentrateScene = UnityEngine.Object.FindObjectOfType<ConcentrateModeScene>();
+				if (concentrateCore != null)
+					concentrateCore.Pause(IsSettingShow);
+				if (concentrateScene != null)
+					concentrateScene.Pause(IsSettingShow);
 
 
 				SettingBtnImage.rectTransform.sizeDelta = new Vector2(58f, 64f) * 0.75f;
@@ -250,12 +250,12 @@ public class Settings : MonoBehaviour
 			case GameMgr.SceneEnum.InvertModeScene:
 
 				Debug.Log("TOOOOODQWD");
-				Core tmp7 = UnityEngine.Object.FindObjectOfType<Core>();
-				InvertModeScene tmp8 = UnityEngine.Object.FindObjectOfType<InvertModeScene>();
-				if (tmp7 != null)
-					tmp7.Pause(IsSettingShow);
-				if (tmp8 != null)
-					tmp8.Pause(IsSettingShow);
+				Core invertCore = UnityEngine.Object.FindObjectOfType<Core>();
+				InvertModeScene invertScene = UnityEngine.Object.FindObjectOfType<InvertModeScene>();
+				if (invertCore != null)
+					invertCore.Pause(IsSettingShow);
+				if (invertScene != null)
+					invertScene.Pause(IsSettingShow);
 
 
 				SettingBtnImage.rectTransform.sizeDelta = new Vector2(58f, 64f) * 0.75f;
@@ -349,12 +349,12 @@ public class Settings : MonoBehaviour
 		// hidden view.
 		Singleton<GameMgr>.Instance.Scenes.PopupAndShowScene<HomeScene>();
 
-		BaseScene[] tmp = UnityEngine.Object.FindObjectsOfType<BaseScene>();
+		BaseScene[] openScenes = UnityEngine.Object.FindObjectsOfType<BaseScene>();
 		LeanTween.cancelAll();
-		for (int i = 0; i < tmp.Length; i++)
+		for (int i = 0; i < openScenes.Length; i++)
 		{
-			if (tmp[i] as HomeScene == null)
-				tmp[i].SetViewActive(false);
+			if (openScenes[i] as HomeScene == null)
+				openScenes[i].SetViewActive(false);
 		}
 	}
 
