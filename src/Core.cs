@@ -1103,8 +1103,6 @@ public class Core : MonoBehaviour
     public void ResolutionAdjust()
     {
         float tmpScaleFactor = Singleton<GameMgr>.Instance.UIScaleFactor;
-        float standardWidth = 0f;
-        standardWidth = (TableImage.rectTransform.sizeDelta.x * tmpScaleFactor);
         // A negative x scale mirrors ManA so it faces ManB.
         ManAImage.rectTransform.localScale = new Vector3(-tmpScaleFactor, tmpScaleFactor, 1f);
         ManBImage.rectTransform.localScale = new Vector3(tmpScaleFactor, tmpScaleFactor, 1f);

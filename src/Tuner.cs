@@ -254,7 +254,7 @@ public class Tuner : MonoBehaviour
             else
                 level_curRoundData = level_nextRounData;
 
-            level_nextRounData = level_nextRounData = BallData(level_curRoundData, _firstVariationType, _secondVariationType);
+            level_nextRounData = BallData(level_curRoundData, _firstVariationType, _secondVariationType);
 
 
         }
