@@ -412,7 +412,8 @@ public class Core : MonoBehaviour
                 if (!IsHitBack)
                 {
                     // Missed serve. The Black sequences replace the normal ones before
-                    // Lose_Delegate runs, so any swing from here on draws in the dark style.
+                    // Lose_Delegate runs, so any swing from here on draws in the dark style. The
+                    // serve loop ends here; the while loop below plays the lose trail from frame 0.
                     SequenceState = SequenceStates.Lose;
                     ManAA3SwingSequenceTmp = BlackA3SwingSequence;
                     ManASwingSequenceTmp = BlackSwingSequence;
@@ -426,6 +427,7 @@ public class Core : MonoBehaviour
                         Lose_Delegate();
                     }
                     curSpriteIndex = 0;
+                    break;
                 }
 
             }

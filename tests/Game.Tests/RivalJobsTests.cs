@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -268,5 +271,25 @@ public class RivalJobsTests : GameTest
 		int score = scene.PlayerScore + scene.EnemyScore;
 		scene.GoRight();
 		Assert.True(RunUntil(() => scene.PlayerScore + scene.EnemyScore != score, 5));
+	}
+
+	[Fact]
+	public void AMissedServePlaysItsLoseTrailOnceFromTheFirstFrame()
+	{
+		RivalModeScene scene = EnterLadder();
+		Find<RivalModeRule>().OnOKBtnClick();
+		// A miss trail longer than the serve's hit window, which closes at frame 20.
+		BallTrail_Lose lose = scene.BTCore.GetComponentsInChildren<BallTrail_Lose>().Single(t => t.name == "Lose-B1-A1 Image");
+		lose.SpriteSequence = lose.SpriteSequence.Concat(lose.SpriteSequence.Select(s => Sprite.Create(null, default, default))).ToArray();
+		var drawn = new List<int>();
+		RunUntil(() =>
+		{
+			int frame = Array.IndexOf(lose.SpriteSequence, lose.TrailImage.sprite);
+			if (frame >= 0 && (drawn.Count == 0 || drawn[^1] != frame))
+				drawn.Add(frame);
+			return false;
+		}, 8);
+		Assert.Equal(0, drawn[0]);
+		Assert.Equal(drawn.OrderBy(f => f), drawn);
 	}
 }
