@@ -253,6 +253,19 @@ public class RivalJobsTests : GameTest
 	}
 
 	[Fact]
+	public void TheLikeUsPostAnimatesItsSprites()
+	{
+		Db.RivalMode_CurShareGIFIndex = 4;
+		RivalModeScene scene = WinMatchAtStage3();
+		UnityEngine.UI.Image image = scene.ShareGIF.ShareImage;
+		Assert.True(image.gameObject.activeInHierarchy);
+		Sprite shown = image.sprite;
+		Run(0.2f);
+		Assert.NotSame(shown, image.sprite);
+		Assert.Contains(image.sprite, scene.GIF_LikeUs);
+	}
+
+	[Fact]
 	public void AnA3ReturnOnTheWindowsLastFrameEndsThePoint()
 	{
 		RivalModeScene scene = EnterLadder();
