@@ -537,9 +537,9 @@ public class OGRateUs : BasePlugin, IOGRateUs {
         
         isPerformingPost = true;
 
-        // This exit leaves isPerformingPost set to true, so every later start also returns at the
-        // check above.
+        // Before Init there is nothing to send; the flag is cleared so a later start can run.
         if (serverApiPath == null || db == null) {
+            isPerformingPost = false;
             yield break;
         }
         
