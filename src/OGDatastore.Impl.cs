@@ -524,6 +524,8 @@ public class OGDatastore : BasePlugin, IOGDatastore
 	public override void _OnApplicationPause (bool pauseStatus){
 		if (pauseStatus){
 			SaveAllModelsToDisk();
+			// The interval limit on PlayerPrefs.Save does not apply to this flush.
+			PlayerPrefs.Save();
 		}
 
 		if (pauseStatus){
