@@ -412,8 +412,7 @@ public class Core : MonoBehaviour
                 if (!IsHitBack)
                 {
                     // Missed serve. The Black sequences replace the normal ones before
-                    // Lose_Delegate runs, so any swing from here on draws in the dark style. The
-                    // serve loop ends here; the while loop below plays the lose trail from frame 0.
+                    // Lose_Delegate runs, so any swing from here on draws in the dark style.
                     SequenceState = SequenceStates.Lose;
                     ManAA3SwingSequenceTmp = BlackA3SwingSequence;
                     ManASwingSequenceTmp = BlackSwingSequence;
@@ -427,6 +426,7 @@ public class Core : MonoBehaviour
                         Lose_Delegate();
                     }
                     curSpriteIndex = 0;
+                    // Leaves the serve loop. The while loop below plays the lose trail from frame 0.
                     break;
                 }
 

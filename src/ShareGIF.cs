@@ -84,8 +84,8 @@ public class ShareGIF : MonoBehaviour
 
 	/// <summary>
 	/// gifIndex picks the animation: 0 to 3 create a prefab placed at the title's sibling position,
-	/// 4 plays the sequence on ShareImage, and any other value creates nothing. It is also used to
-	/// index RivalMode_GifShare when sharing.
+	/// 4 shows ShareImage, and any other value creates nothing. It is also used to index
+	/// RivalMode_GifShare when sharing.
 	/// </summary>
 	public void SetShareGIF(string title, string beggingText, Sprite[] sequence, float interval, int gifIndex, string link, ActionType type)
 	{

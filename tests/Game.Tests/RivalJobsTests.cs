@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class RivalJobsTests : GameTest
@@ -257,7 +258,7 @@ public class RivalJobsTests : GameTest
 	{
 		Db.RivalMode_CurShareGIFIndex = 4;
 		RivalModeScene scene = WinMatchAtStage3();
-		UnityEngine.UI.Image image = scene.ShareGIF.ShareImage;
+		Image image = scene.ShareGIF.ShareImage;
 		Assert.True(image.gameObject.activeInHierarchy);
 		Sprite shown = image.sprite;
 		Run(0.2f);
